@@ -1,0 +1,9 @@
+namespace AssemblyCSharp
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class EmptyClass
+    {
+    }
+}

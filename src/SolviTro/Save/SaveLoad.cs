@@ -1,0 +1,144 @@
+using UnityEngine;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace SolviTro.Save
+{
+    /// <summary>
+    /// Writes the save file every 30 seconds and on quit, pause or focus changes, and reads it at
+    /// startup and on resume.
+    /// </summary>
+    public class SaveLoad : MonoBehaviour
+    {
+        private float savewhen;
+        private string prefix = string.Empty;
+        
+        void Start()
+        {
+            // Load runs in both Awake and Start, so the file is read twice at startup.
+            LoadXML();
+        }
+
+        void Awake()
+        {
+            LoadXML();
+        }
+
+        void Update()
+        {
+            savewhen += Time.deltaTime;
+            // The timer builds up from frame deltas, so saves happen about 30 seconds apart.
+            if (savewhen >= 30)
+            {
+                savewhen = 0;
+                SaveXML();
+            }
+        }
+
+        void OnApplicationQuit()
+        {
+            SaveXML();
+        }
+
+        void OnApplicationPause(bool hasPause)
+        {
+            if (hasPause == true)
+            {
+                SaveXML();
+            }
+            else
+            {
+                LoadXML();
+            }
+        }
+
+        void OnApplicationPause()
+        {
+            SaveXML();
+        }
+
+        void OnApplicationFocus(bool hasFocus)
+        {
+            SaveXML();
+        }
+
+        /// <summary>
+        /// localAppData
+        /// </summary>
+        public void SaveXML()
+        {
+            var path = Application.persistentDataPath;
+            // The file name is prefix plus the fixed name under persistentDataPath, so each prefix
+            // gets its own save file.
+            string file = path + "/" + prefix + "BriveTra.gd";
+            XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
+            SaveManager saveinfo = new SaveManager();
+
+            if (File.Exists(Application.persistentDataPath + "/" + prefix + "BriveTra.gd"))
+            {
+                // Removing the old file first means a failed write leaves no save file behind.
+                File.Delete(Application.persistentDataPath + "/" + prefix + "BriveTra.gd");
+            }
+
+            // Written from a freshly built SaveManager, so no game state is carried into the file.
+            FileStream stream = new FileStream(file, FileMode.Create);
+            serialize.Serialize(stream, saveinfo);
+            stream.Close();
+        }
+
+        public void LoadXML()
+        {
+            if (File.Exists(Application.persistentDataPath + "/" + prefix + "BriveTra.gd"))
+            {
+                var path = Application.persistentDataPath;
+                string file = path + "/" + prefix + "BriveTra.gd";
+                XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
+                FileStream stream = new FileStream(file, FileMode.Open);
+                XmlReaderSettings settings = new XmlReaderSettings();
+                // DTD handling is turned off and no resolver is set, so the save file cannot pull
+                // in external entities.
+                settings.DtdProcessing = DtdProcessing.Prohibit;
+                settings.XmlResolver = null;
+                // The loaded object goes into a local and is dropped, so loading changes no state.
+                SaveManager saveinfo = serialize.Deserialize(XmlReader.Create(stream, settings)) as SaveManager;
+                stream.Close();
+            }
+        }
+    }
+}
+
+namespace SolviTro.Save
+{
+    [System.Serializable]
+    public class SaveManager : MonoBehaviour
+    {
+        public int score;
+
+        public void Save()
+        {
+            HighScore hs = new HighScore();
+            hs.highscore = 0;
+
+            // Always writes a high score of zero, overwriting any earlier file.
+            File.WriteAllText(Application.persistentDataPath + "/highScore.dat", JsonUtility.ToJson(hs));
+        }
+
+        public void Load()
+        {
+            if (File.Exists(Application.persistentDataPath + "/highScore.dat"))
+            {
+                string file = File.ReadAllText(Application.persistentDataPath + "/highScore.dat");
+
+                HighScore hs = JsonUtility.FromJson<HighScore>(file);
+            }
+        }
+    }
+
+    [System.Serializable]
+    class HighScore
+    {
+        public float highscore;
+    }
+}
