@@ -46,7 +46,7 @@ public class CreditsScript : MonoBehaviour
     public void ReadCreditsFile()
     {
         // Directory of the credits file
-        string dir = @".\Assets\Script\UI\Credits\credits_list.csv";
+        string dir = Path.Combine(".", "Assets", "Script", "UI", "Credits", "credits_list.csv");
 
         // openning file and reading it
         FileInfo fi = new FileInfo(dir);

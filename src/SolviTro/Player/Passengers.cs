@@ -117,9 +117,8 @@ namespace SolviTro.Player
 				Awake();
 
 			Count = 0;
-			// This casts loop indices 0 to 3 to PassengerType, so it depends on the four colours
-			// having those enum values.
-			for (int i = 0; i < passengers.Keys.Count; ++i)
+			// The four colours are numbered 1 to 4.
+			for (int i = 1; i <= passengers.Keys.Count; ++i)
 			{
 				passengers[(PassengerType)i] = 0;
 			}

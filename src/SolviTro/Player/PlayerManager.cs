@@ -13,7 +13,7 @@ namespace SolviTro.Player {
 		public static float rotDuration = 1f;
 		private static int currentPlayerMistakes, maxPlayerMistakes;
         private static BoundGrid boundGrid;
-        private static ObjectPoolSystem.PoolableObj objBound;
+        private static Tools.ObjectPoolSystem.PoolableObj objBound;
         private static Vector3 defaultRot, rightRot, leftRot;
         private static bool isRotating;
         public static float intervals;

@@ -86,6 +86,7 @@ namespace SolviTro.Save
             FileStream stream = new FileStream(file, FileMode.Create);
             serialize.Serialize(stream, saveinfo);
             stream.Close();
+            saveinfo.Save();
         }
 
         public void LoadXML()
@@ -104,6 +105,7 @@ namespace SolviTro.Save
                 // The loaded object goes into a local and is dropped, so loading changes no state.
                 SaveManager saveinfo = serialize.Deserialize(XmlReader.Create(stream, settings)) as SaveManager;
                 stream.Close();
+                saveinfo.Load();
             }
         }
     }

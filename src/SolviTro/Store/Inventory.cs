@@ -26,9 +26,9 @@ namespace SolviTro.Store
 
         public static void getInstance(string path, out Inventory overriden, Inventory defaultInv = null)
         {
-            // Built with new instead of CreateInstance; the path and defaultInv arguments are
-            // ignored, and an empty inventory is returned when no key is saved.
-            Inventory inv = new Inventory();
+            // The saved inventory is loaded into defaultInv, so everyone handed the same asset shares
+            // it; a new one is made only when none is given. The path argument is ignored.
+            Inventory inv = defaultInv != null ? defaultInv : new Inventory();
             if (PlayerPrefs.HasKey("inventory"))
             {
                 string s = PlayerPrefs.GetString("inventory");

@@ -24,6 +24,14 @@ namespace SolviTro.UI
         AnimationCurve pitchCurve;
         AnimationCurve distanceCurve;
 
+        /// <summary>
+        /// True while no interpolation is running.
+        /// </summary>
+        public bool IsInterComplete
+        {
+            get { return !isLerping; }
+        }
+
         void Start()
         {
             // Maps 0 to finalAngle and 1 to startAngle; the curve is read at zoom.

@@ -65,6 +65,7 @@ namespace SolviTro.UI
 
         void Update()
         {
+            KeyboardHandler();
             Swipe();
         }
 

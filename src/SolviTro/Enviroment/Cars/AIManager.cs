@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolviTro.Environment.Rendering;
 using SolviTro.Tools.ObjectPoolSystem;
 
 namespace SolviTro.Enviroment.Cars

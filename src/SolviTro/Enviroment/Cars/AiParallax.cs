@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolviTro.Environment.Rendering;
 
 namespace SolviTro.Enviroment.Cars {
     /// <summary>

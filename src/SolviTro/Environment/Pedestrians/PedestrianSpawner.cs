@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using SolviTro.Tools.ObjectPoolSystem;
 using SolviTro.Tools.Spawners;
 using SolviTro.Tools.Util;
@@ -118,7 +119,8 @@ namespace SolviTro.Environment.Pedestrians {
             GameObject objToSpawn;
 
             // A null name from SelectPassenger ends the attempt at the null check below.
-            objToSpawn = objPool.GetPooledGameObj (SelectPassenger);
+            string type = SelectPassenger;
+            objToSpawn = type == null ? null : objPool.GetPooledGameObj (type);
 
             if (objToSpawn == null)
                 return null;

@@ -1,5 +1,4 @@
 using SolviTro.Store.Structure;
-using SolviTro.Store.Structure.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

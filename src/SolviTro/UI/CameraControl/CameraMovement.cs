@@ -26,7 +26,7 @@ namespace SolviTro.UI.CameraControl
         private Vector3 camPos;
 
 
-        private interp_co camInterpScript;
+        private CamInterpMovement camInterpScript;
 
         [HideInInspector]
         public CameraMovementModifier[] modifiers;
@@ -76,7 +76,7 @@ namespace SolviTro.UI.CameraControl
         {
             // An object tagged "Player" must exist by Start.
             playerTransform = GameObject.FindWithTag("Player").transform;
-            camInterpScript = GetComponent<interp_co>();
+            camInterpScript = GetComponent<CamInterpMovement>();
 
             camInterpScript.enabled = runInterpolation;
             // While a TutorialCanvas exists, canMove is left to the tutorial.
