@@ -39,11 +39,11 @@ namespace BusGame.Tests
         public static GameObject Find(string name) => GameObject.Find(name);
         public static string Text(string name) => Find(name).GetComponent<UnityEngine.UI.Text>().text;
 
-        /// <summary>Plays the menu's Play button, and waits the fade in.</summary>
+        /// <summary>Plays the menu's Play button, and waits for the menu to fade out.</summary>
         public Play Start()
         {
             Game.Click("PlayButton");
-            Game.Wait(0.5f);
+            Game.Wait(1.1f);
             return this;
         }
 

@@ -240,15 +240,15 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray()) WakeTree(child.gameObject);
         }
 
-        static void DisableTree(GameObject go)
+        static void DisableTree(GameObject go, bool root = true)
         {
-            if (!go.active) return;
+            if (!root && !go.active) return;
             foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
             {
                 Disable(b);
                 coroutines.RemoveAll(c => c.owner == (object)b);
             }
-            foreach (Transform child in go.transform.children.ToArray()) DisableTree(child.gameObject);
+            foreach (Transform child in go.transform.children.ToArray()) DisableTree(child.gameObject, false);
         }
 
         internal static void ScheduleDestroy(Object obj, float t) => doomed.Add((obj, Time.timeAsDouble + t));

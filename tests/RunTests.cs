@@ -1,0 +1,55 @@
+using System.Linq;
+using BusGame.Host;
+using SolviTro;
+using SolviTro.Environment;
+using SolviTro.Player;
+using UnityEngine;
+using Xunit;
+
+namespace BusGame.Tests
+{
+    public class RunTests
+    {
+        [Fact]
+        public void PlayStartsARunWithTheHudAndNoTutorialAfterTheFirst()
+        {
+            using var play = new Play().Start();
+            Assert.Equal(GameManager.GameStatus.GameInProgress, play.Status);
+            Assert.Equal(1, Time.timeScale);
+            Assert.NotNull(Play.Find("score_num"));
+            Assert.Null(Play.Find("MainMenuCanvas"));
+            Assert.Null(Play.Find("TutorialCanvas"));
+        }
+
+        [Fact]
+        public void SteeringChangesLaneWithinThreeLanesAndTheCameraFollows()
+        {
+            using var play = new Play().Start();
+            var game = play.Game;
+            game.Tap("Right"); game.Wait(0.2f);
+            Assert.Equal(3, Game.Lane);
+            game.Tap("Right"); game.Wait(0.2f);
+            Assert.Equal(3, Game.Lane);
+            game.Wait(1);
+            Assert.True(Play.Find("Main Camera").transform.position.x > 0.5f);
+            for (int i = 0; i < 3; i++) { game.Tap("Left"); game.Wait(0.2f); }
+            Assert.Equal(1, Game.Lane);
+            game.Swipe(true); game.Wait(0.2f);
+            Assert.Equal(2, Game.Lane);
+            game.Touch("RightZone", true); game.Wait(0.3f); game.Touch("RightZone", false);
+            Assert.Equal(3, Game.Lane);
+        }
+
+        [Fact]
+        public void HoldingTheMouseNearAPedestrianTakesThemAboard()
+        {
+            using var play = new Play().Start();
+            play.Game.Tap("Left");
+            play.Game.Mouse(true);
+            Assert.True(play.Until(() => play.Bus.passengerCount() > 0, 30), play.Show());
+            Assert.Contains("Wwise: PostEvent Vacuum_Start on Bus", play.Log);
+            play.Game.Mouse(false);
+            Assert.Contains("Wwise: PostEvent Vacuum_Stop on Bus", play.Log);
+        }
+    }
+}
