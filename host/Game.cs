@@ -22,6 +22,7 @@ namespace BusGame.Host
         public void Boot()
         {
             Engine.Reset();
+            EventSystem.Pending.Clear();
             Assets = new GameAssets();
             Scenes.Register(Assets);
             Engine.LoadScene(0);
@@ -80,8 +81,8 @@ namespace BusGame.Host
             GameObject target = GameObject.Find(name) ?? throw new ArgumentException("No active object named " + name);
             foreach (Component c in target.transform.GetComponents<Component>())
             {
-                if (down && c is IPointerDownHandler d) d.OnPointerDown(new PointerEventData());
-                if (!down && c is IPointerUpHandler u) u.OnPointerUp(new PointerEventData());
+                if (down && c is IPointerDownHandler d) EventSystem.Pending.Enqueue(() => d.OnPointerDown(new PointerEventData()));
+                if (!down && c is IPointerUpHandler u) EventSystem.Pending.Enqueue(() => u.OnPointerUp(new PointerEventData()));
             }
             Frame();
         }
@@ -92,11 +93,7 @@ namespace BusGame.Host
             Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.enabled)
                 ?? throw new ArgumentException("No active button named " + name);
             bool clicked = button.interactable;
-            if (clicked)
-            {
-                try { button.onClick.Invoke(); }
-                catch (Exception e) { Engine.Errors.Add(e); Console.WriteLine(e.GetType().Name + ": " + e.Message); }
-            }
+            if (clicked) EventSystem.Pending.Enqueue(button.onClick.Invoke);
             else Console.WriteLine(name + " is not interactable");
             Frame();
             return clicked;

@@ -28,11 +28,14 @@ namespace BusGame.Host
         public static void Register(GameAssets assets)
         {
             Engine.RegisterScene(0, Names[0], () => Preload(assets));
-            Engine.RegisterScene(1, Names[1], () => Game(assets));
-            Engine.RegisterScene(2, Names[2], () => Store(assets));
-            Engine.RegisterScene(3, Names[3], Credits);
-            Engine.RegisterScene(4, Names[4], () => Sandbox.Build(assets));
+            Engine.RegisterScene(1, Names[1], () => { Game(assets); WithEventSystem(); });
+            Engine.RegisterScene(2, Names[2], () => { Store(assets); WithEventSystem(); });
+            Engine.RegisterScene(3, Names[3], () => { Credits(); WithEventSystem(); });
+            Engine.RegisterScene(4, Names[4], () => { Sandbox.Build(assets); WithEventSystem(); });
         }
+
+        /// <summary>Last in the scene, so it delivers input after the scene's scripts have updated.</summary>
+        static void WithEventSystem() => Obj("EventSystem").AddComponent<EventSystem>();
 
         static void Preload(GameAssets assets)
         {

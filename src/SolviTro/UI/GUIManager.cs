@@ -114,7 +114,7 @@ namespace SolviTro.UI
                     //if "START" has been pressed then it is time for HUD to fade in and main menu to fade away
                     case GameManager.GameStatus.GameInProgress:
                         HUDCanvas.SetActive(true);
-                        HUDFade.StartFade(1);
+                        HUDFade.StartFade(1, true);
                         // The incoming HUD fades in while the main menu fades out. The false flag
                         // and the canvas are passed to fadeIn for the outgoing screen.
                         mainMenuFade.StartFade(1, false, mainMenuCanvas);
@@ -133,7 +133,7 @@ namespace SolviTro.UI
                         PauseCanvas.SetActive(true);
                         // Pause fades take 0.5 seconds instead of the 1 second used for the other
                         // screens.
-                        pauseFade.StartFade(0.5f);
+                        pauseFade.StartFade(0.5f, true);
                         HUDFade.StartFade(0.5f, false, HUDCanvas);
                         break;
                     case GameManager.GameStatus.Transition:
@@ -149,7 +149,7 @@ namespace SolviTro.UI
         public virtual void OnGameUnPause()
         {
             HUDCanvas.SetActive(true);
-            HUDFade.StartFade(0.5f);
+            HUDFade.StartFade(0.5f, true);
             pauseFade.StartFade(0.5f, false, PauseCanvas);
         }
         #endregion "Button Functions"
