@@ -176,7 +176,8 @@ namespace SolviTro.Store.Structure
             // Matching relies on InventoryNode's == against the name string.
             InventoryNode node = inventoryPath.Peek().children.Find((inv) => { return inv == name; });
 
-            if (node == null)
+            // "is null": InventoryNode's == takes a string and would read the label of a null node.
+            if (node is null)
             {
                 // A node created here lives only in memory until purchase or makeActive saves.
                 node = new InventoryNode(name);

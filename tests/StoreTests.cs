@@ -1,0 +1,95 @@
+using System.IO;
+using System.Linq;
+using SolviTro.Player;
+using UnityEngine;
+using Xunit;
+
+namespace BusGame.Tests
+{
+    public class StoreTests
+    {
+        [Fact]
+        public void BrowseBuyRefuseActivateAndTheNextRunWearsTheSkin()
+        {
+            using var play = new Play();
+            play.Game.Assets.inventory.depositMoney(5);
+            play.Game.Click("StoreButton");
+            play.Game.Wait(0.1f);
+            Assert.Equal("Store", Engine.SceneName);
+            Assert.Equal("5", Play.Text("Money"));
+            Assert.Equal("Active", Play.Text("Cost"));
+            Assert.Null(Play.Find("ActionButton"));
+
+            play.Game.Click("RightButton");
+            Assert.Equal("2", Play.Text("Cost"));
+            Assert.True(play.Game.Click("ActionButton"));
+            play.Game.Wait(0.02f);
+            Assert.Equal("3", Play.Text("Money"));
+            Assert.Equal("Purchased", Play.Text("Cost"));
+            Assert.True(play.Game.Click("ActionButton"));
+            Assert.Equal("Active", Play.Text("Cost"));
+            var cherry = play.Game.Assets.skins[1];
+            Assert.Same(cherry, play.Game.Assets.inventory.activeSkin);
+            Assert.Same(cherry.mesh, Play.Find("Display").GetComponent<MeshFilter>().mesh);
+
+            play.Game.Click("RightButton");
+            Assert.Equal("8", Play.Text("Cost"));
+            Assert.False(play.Game.Click("ActionButton"));
+            Assert.Equal("3", Play.Text("Money"));
+            play.Game.Click("LeftButton");
+            play.Game.Click("LeftButton");
+            play.Game.Click("LeftButton");
+            Assert.Equal("100", Play.Text("Cost"));
+
+            play.Game.Click("ExitButton");
+            play.Game.Wait(0.1f);
+            Assert.Equal("SolviTroGame", Engine.SceneName);
+            Assert.Same(cherry.mesh, Bus.Instance.GetComponent<MeshFilter>().mesh);
+            Assert.Same(cherry.mat, Bus.Instance.GetComponent<MeshRenderer>().material);
+        }
+
+        [Fact]
+        public void SavesAreWrittenAndTheInventoryIsKeptAcrossARestart()
+        {
+            string data;
+            using (var play = new Play().Start())
+            {
+                data = play.DataPath;
+                play.Game.Assets.inventory.depositMoney(9);
+                play.Game.Click("Pause");
+                play.Game.Wait(0.6f);
+                play.Game.Click("PauseMainMenuButton");
+                play.Game.Wait(0.2f);
+                play.Game.Click("StoreButton");
+                play.Game.Wait(0.1f);
+                play.Game.Click("RightButton");
+                play.Game.Click("RightButton");
+                play.Game.Click("ActionButton");
+                play.Game.Click("ActionButton");
+                play.Game.Click("ExitButton");
+                play.Game.Wait(0.1f);
+                Assert.False(File.Exists(Path.Combine(data, "BriveTra.gd")));
+                play.Game.Click("PlayButton");
+                play.Game.Wait(31);
+                Assert.Contains("<SaveManager", File.ReadAllText(Path.Combine(data, "BriveTra.gd")));
+                Assert.Equal("{\"highscore\":0.0}", File.ReadAllText(Path.Combine(data, "highScore.dat")));
+                File.Delete(Path.Combine(data, "BriveTra.gd"));
+                play.Game.Quit();
+                Assert.True(File.Exists(Path.Combine(data, "BriveTra.gd")));
+            }
+            using (var again = new Play(data))
+            {
+                Assert.Equal(1, again.Game.Assets.inventory.Money);
+                Assert.False(again.Game.Assets.inventory.runTutorial);
+                Assert.Same(again.Game.Assets.skins[2], again.Game.Assets.inventory.activeSkin);
+                Assert.Same(again.Game.Assets.skins[2].mesh, Bus.Instance.GetComponent<MeshFilter>().mesh);
+                again.Game.Click("StoreButton");
+                again.Game.Wait(0.1f);
+                again.Game.Click("RightButton");
+                Assert.Equal("2", Play.Text("Cost"));
+                again.Game.Click("RightButton");
+                Assert.Equal("Active", Play.Text("Cost"));
+            }
+        }
+    }
+}
