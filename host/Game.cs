@@ -24,6 +24,7 @@ namespace BusGame.Host
             Engine.Reset();
             EventSystem.Pending.Clear();
             Assets = new GameAssets();
+            Sandbox.Prefabs(Assets);
             Scenes.Register(Assets);
             Engine.LoadScene(0);
             Engine.Step();
@@ -126,6 +127,7 @@ namespace BusGame.Host
                     s.Append(' ').Append(type).Append(' ').Append(Bus.Instance.passengerCount(type));
                 s.AppendLine();
             }
+            if (Engine.SceneName == Scenes.Names[4]) s.Append(Sandbox.Show());
             s.Append("money: ").Append(Assets.inventory.Money);
             return s.ToString();
         }

@@ -122,7 +122,8 @@ namespace UnityEngine
             foreach (Delayed d in invokes.Where(d => d.due <= Time.timeAsDouble).ToList())
             {
                 invokes.Remove(d);
-                if (d.owner) Send(d.owner, d.method);
+                if (d.owner && !Send(d.owner, d.method))
+                    Debug.LogError("Trying to Invoke method: " + d.owner.GetType().Name + "." + d.method + " couldn't be called.");
             }
             Broadcast("Update");
             Resume(c => c.frame < frame && (c.wait is null || c.wait is WaitForSeconds || c.wait is Coroutine));
