@@ -22,6 +22,7 @@ namespace BusGame.Host
         public void Boot()
         {
             Engine.Reset();
+            AkSoundEngine.Reset();
             EventSystem.Pending.Clear();
             Assets = new GameAssets();
             Sandbox.Prefabs(Assets);

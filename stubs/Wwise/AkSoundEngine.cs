@@ -17,6 +17,13 @@ public static class AkSoundEngine
     static readonly Dictionary<uint, uint> states = new Dictionary<uint, uint>();
     static bool suspended;
 
+    /// <summary>For the start: the engine as a new process finds it, no state set and not suspended.</summary>
+    public static void Reset()
+    {
+        states.Clear();
+        suspended = false;
+    }
+
     /// <summary>Wwise's id of a name: the 32-bit FNV-1 hash of its lower-case bytes.</summary>
     public static uint GetIDFromString(string name)
     {
