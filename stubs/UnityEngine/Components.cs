@@ -147,8 +147,6 @@ namespace UnityEngine
     {
         float alpha = 1;
         public void SetAlpha(float a) => alpha = a;
-        /// <summary>For the start and its tests: the alpha last set.</summary>
-        public float GetAlpha() => alpha;
     }
 
     public class Shader : Object

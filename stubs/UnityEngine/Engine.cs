@@ -137,7 +137,6 @@ namespace UnityEngine
             ProcessSceneLoad();
             objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
-            Input.EndFrame();
         }
 
         /// <summary>Quitting the application sends OnApplicationQuit to every behaviour.</summary>

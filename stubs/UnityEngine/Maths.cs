@@ -47,7 +47,6 @@ namespace UnityEngine
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).x * (a - b).x + (a - b).y * (a - b).y < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
         public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => $"({x:F1}, {y:F1})";
@@ -113,7 +112,7 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
         public static Quaternion Euler(float x, float y, float z) =>
-            AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+            Mul(Mul(AngleAxis(y, Vector3.up), AngleAxis(x, Vector3.right)), AngleAxis(z, Vector3.forward));
         public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
         public Vector3 eulerAngles
@@ -165,14 +164,14 @@ namespace UnityEngine
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
         }
 
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+        internal static Quaternion Mul(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            var p = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
+            var p = Mul(Mul(q, new Quaternion(v.x, v.y, v.z, 0)), Inverse(q));
             return new Vector3(p.x, p.y, p.z);
         }
     }
@@ -228,7 +227,8 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        internal float time, value;
+        public float inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
     }
 

@@ -83,8 +83,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public string tag { get => objectTag; set => objectTag = value; }
-        /// <summary>Own flag; the host reads it too.</summary>
-        public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && !asset && ActiveChain;
         internal bool ActiveChain => active && (transform.parent is null || transform.parent.gameObject.ActiveChain);
 
@@ -236,8 +234,8 @@ namespace UnityEngine
         }
         public Quaternion rotation
         {
-            get => parentTransform is null ? localRot : parentTransform.rotation * localRot;
-            set => localRot = parentTransform is null ? Quaternion.Normal(value) : Quaternion.Inverse(parentTransform.rotation) * Quaternion.Normal(value);
+            get => parentTransform is null ? localRot : Quaternion.Mul(parentTransform.rotation, localRot);
+            set => localRot = parentTransform is null ? Quaternion.Normal(value) : Quaternion.Mul(Quaternion.Inverse(parentTransform.rotation), Quaternion.Normal(value));
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
@@ -273,8 +271,8 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 eulers) => localRotation = localRot * Quaternion.Euler(eulers);
-        public void Rotate(Vector3 axis, float angle) => localRotation = localRot * Quaternion.AngleAxis(angle, axis);
+        public void Rotate(Vector3 eulers) => localRotation = Quaternion.Mul(localRot, Quaternion.Euler(eulers));
+        public void Rotate(Vector3 axis, float angle) => localRotation = Quaternion.Mul(localRot, Quaternion.AngleAxis(angle, axis));
 
         public int GetSiblingIndex() => parentTransform is null ? 0 : parentTransform.children.IndexOf(this);
         public void SetSiblingIndex(int index)

@@ -91,7 +91,6 @@ namespace UnityEngine
             current = next;
             next = new Touch[0];
         }
-        internal static void EndFrame() { }
 
         static bool Now(HashSet<object> set, object n) => held.TryGetValue(set, out var h) && h.Contains(n);
         static bool Before(HashSet<object> set, object n) => before.TryGetValue(set, out var h) && h.Contains(n);
@@ -283,10 +282,10 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
-    public enum KeyCode { None, Space, J, L, Q }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Space = 32, J = 106, L = 108, Q = 113 }
+    public enum TouchPhase { Began, Ended = 3, Canceled }
     public enum ForceMode { Force, Impulse }
     public enum HideFlags { None, HideAndDontSave = 61 }
-    public enum FontStyle { Normal, Bold }
-    public enum TextAnchor { UpperLeft, MiddleCenter = 4 }
+    public enum FontStyle { Bold = 1 }
+    public enum TextAnchor { MiddleCenter = 4 }
 }
