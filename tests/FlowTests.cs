@@ -90,14 +90,7 @@ namespace BusGame.Tests
             play.Game.Click("ExitOptionsButton");
             play.Start();
             Assert.Contains("Wwise: PostTrigger Bus_SlowingDown on Bus (suspended, not played)", play.Log);
-            play.Game.Click("Pause");
-            play.Game.Wait(0.6f);
-            play.Game.Click("ResumeButton");
-            play.Game.Wait(1.2f);
-            play.Game.Click("Pause");
-            play.Game.Wait(0.6f);
-            play.Game.Click("PauseMainMenuButton");
-            play.Game.Wait(1.2f);
+            play.BackToMenu();
             play.Game.Click("OptionsButton");
             play.Game.Click("MusicOn");
             Assert.Contains("Wwise: WakeupFromSuspend", play.Log);

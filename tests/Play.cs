@@ -47,6 +47,15 @@ namespace BusGame.Tests
             return this;
         }
 
+        /// <summary>Pauses the run and leaves it for the main menu.</summary>
+        public void BackToMenu()
+        {
+            Game.Click("Pause");
+            Game.Wait(0.6f);
+            Game.Click("PauseMainMenuButton");
+            Game.Wait(1.2f);
+        }
+
         /// <summary>Runs frames until the condition holds, at most the given seconds of frames.</summary>
         public bool Until(Func<bool> condition, float seconds)
         {

@@ -16,11 +16,8 @@ namespace BusGame.Tests
             play.Start();
             Assert.Contains("Wwise: SetState Music = background", play.Log);
             Assert.Contains("Wwise: PostTrigger Bus_SlowingDown on Bus", play.Log);
-            play.Game.Click("Pause");
-            play.Game.Wait(0.6f);
+            play.BackToMenu();
             Assert.Contains("Wwise: PostTrigger Bus_Rev on Bus", play.Log);
-            play.Game.Click("PauseMainMenuButton");
-            play.Game.Wait(0.2f);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(play.Log, "SetState Music = Main_Menu").Count);
         }
 

@@ -56,10 +56,7 @@ namespace BusGame.Tests
             {
                 data = play.DataPath;
                 play.Game.Assets.inventory.depositMoney(9);
-                play.Game.Click("Pause");
-                play.Game.Wait(0.6f);
-                play.Game.Click("PauseMainMenuButton");
-                play.Game.Wait(0.2f);
+                play.BackToMenu();
                 play.Game.Click("StoreButton");
                 play.Game.Wait(0.1f);
                 play.Game.Click("RightButton");
