@@ -18,7 +18,7 @@ namespace BusGame.Host
     {
         public GameAssets Assets { get; private set; }
 
-        /// <summary>A fresh process: new assets and prefabs, scene 0 loaded and its first frame run.</summary>
+        /// <summary>A fresh process: new assets and prefabs, scene 0 loaded, and the frames run until the menu is up.</summary>
         public void Boot()
         {
             Engine.Reset();
@@ -28,7 +28,7 @@ namespace BusGame.Host
             Sandbox.Prefabs(Assets);
             Scenes.Register(Assets);
             Engine.LoadScene(0);
-            Engine.Step();
+            Wait(0.1f);
         }
 
         public void Wait(float seconds)

@@ -28,7 +28,6 @@ namespace BusGame.Tests
             Directory.SetCurrentDirectory(root);
             Console.SetOut(output);
             Game.Boot();
-            Game.Wait(0.1f);
             if (!tutorial) Game.Assets.inventory.runTutorial = false;
         }
 
