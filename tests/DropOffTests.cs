@@ -52,6 +52,25 @@ namespace BusGame.Tests
         }
 
         [Fact]
+        public void MultiplierStopsAtItsMaximumAndDropsByOneWhenItsTimerRunsOut()
+        {
+            using var play = new Play().Start();
+            Score score = LevelManager.Instance.score;
+            var drop = new PassengerActionArgs(PassengerType.Green, PassengerType.Green, ActionType.DropOff);
+            for (int i = 0; i < 6; i++) score.passengerDropped(drop);
+            Assert.Equal(5, score.Multiplier);
+            Assert.Equal(250 * (1 + 2 + 3 + 4 + 5 + 5), score.TotalScore);
+            Assert.Equal(1, score.Health);
+            Assert.InRange(LevelManager.Instance.scoreInfo().timePercent, 0.95f, 1f);
+            play.Game.Wait(10.1f);
+            ScoreInfo info = LevelManager.Instance.scoreInfo();
+            Assert.Equal(4, score.Multiplier);
+            Assert.InRange(info.timePercent, 0.95f, 1f);
+            score.onMistake();
+            Assert.Equal(1, score.Multiplier);
+        }
+
+        [Fact]
         public void NothingIsDroppedOutOfRange()
         {
             using var play = new Play().Start();

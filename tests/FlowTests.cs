@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using SolviTro;
 using SolviTro.Environment;
+using SolviTro.Player;
 using UnityEngine;
 using Xunit;
 
@@ -61,12 +62,17 @@ namespace BusGame.Tests
             Assert.Null(Play.Find("PauseCanvas"));
             Assert.Contains("Wwise: PostEvent UnPause on PauseCanvas", play.Log);
 
+            play.Game.Assets.passengers.addPassenger(PassengerType.Orange);
+            play.Game.Assets.passengers.addPassenger(PassengerType.Purple);
             play.Game.Click("Pause");
             play.Game.Wait(0.6f);
             play.Game.Click("PauseRestartButton");
             play.Game.Wait(0.6f);
             Assert.Equal(GameManager.GameStatus.GameInProgress, play.Status);
             Assert.True(LevelManager.Instance.DistanceTraveled < 1);
+            Assert.Equal(0, play.Bus.passengerCount());
+            Assert.Equal(0, play.Bus.passengerCount(PassengerType.Orange));
+            Assert.Equal(0, play.Bus.passengerCount(PassengerType.Purple));
 
             play.Game.Click("Pause");
             play.Game.Wait(0.6f);

@@ -50,6 +50,12 @@ namespace BusGame.Tests
             Assert.Contains("Wwise: PostEvent Vacuum_Start on Bus", play.Log);
             play.Game.Mouse(false);
             Assert.Contains("Wwise: PostEvent Vacuum_Stop on Bus", play.Log);
+
+            // A full bus takes no one.
+            while (play.Bus.passengerCount() < play.Bus.MaxPassengers) play.Game.Assets.passengers.addPassenger(PassengerType.Green);
+            play.Game.Mouse(true);
+            play.Game.Wait(15);
+            Assert.Equal(play.Bus.MaxPassengers, play.Bus.passengerCount());
         }
     }
 }

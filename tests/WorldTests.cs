@@ -97,6 +97,7 @@ namespace BusGame.Tests
             Assert.True(ducked);
             Assert.NotEqual(0, RoadSpawner.Instance.curArea);
             Assert.True(activations > seen.Count, activations + " activations of " + seen.Count + " pedestrians");
+            Assert.Empty(Engine.Errors);
         }
     }
 }
