@@ -73,6 +73,7 @@ namespace BusGame.Tests
             Assert.Equal(0, play.Bus.passengerCount());
             Assert.Equal(0, play.Bus.passengerCount(PassengerType.Orange));
             Assert.Equal(0, play.Bus.passengerCount(PassengerType.Purple));
+            Assert.False(play.Game.Assets.passengers.addPassenger(PassengerType.NONE));
 
             play.Game.Click("Pause");
             play.Game.Wait(0.6f);

@@ -149,7 +149,7 @@ namespace SolviTro.UI
         public virtual void OnGameUnPause()
         {
             HUDCanvas.SetActive(true);
-            HUDFade.StartFade(0.5f, true);
+            HUDFade.StartFade(0.5f);
             pauseFade.StartFade(0.5f, false, PauseCanvas);
         }
         #endregion "Button Functions"
