@@ -108,6 +108,7 @@ namespace UnityEngine
             Tell(pair.b, pair.a, message);
         }
 
+        /// <summary>To the collider's object and its body's, disabled behaviours included, as Unity sends them.</summary>
         static void Tell(Collider self, Collider other, string message)
         {
             if (!self || !other) return;
@@ -116,7 +117,7 @@ namespace UnityEngine
             if (!(rb is null) && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);
             foreach (GameObject go in targets)
                 foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
-                    if (b.enabled && b.awoken) Engine.Send(b, message, other);
+                    if (b.awoken) Engine.Send(b, message, other);
         }
     }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
     public static class Time
     {
         const double frameTime = 0.02;
-        static double now, fixedNow, real, levelStart;
+        static double now, fixedNow, real, levelStart, target;
         static float scale = 1, delta, fixedDelta = 0.02f;
 
         public static float deltaTime => delta;
@@ -33,7 +33,6 @@ namespace UnityEngine
             fixedDelta = 0.02f;
         }
 
-        static double target;
         internal static void BeginFrame()
         {
             real += frameTime;
@@ -65,42 +64,43 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static HashSet<object> buttons = new HashSet<object>(), keys = new HashSet<object>(), mouse = new HashSet<object>();
-        static Dictionary<HashSet<object>, HashSet<object>> before = new Dictionary<HashSet<object>, HashSet<object>>();
-        static Dictionary<HashSet<object>, HashSet<object>> held = new Dictionary<HashSet<object>, HashSet<object>>();
+        /// <summary>One kind of input: what the start holds down, and what was down this frame and the last.</summary>
+        internal class Device
+        {
+            internal readonly HashSet<object> held = new HashSet<object>();
+            HashSet<object> now = new HashSet<object>(), before = new HashSet<object>();
+            internal void Frame() { before = now; now = new HashSet<object>(held); }
+            internal bool Held(object k) => now.Contains(k);
+            internal bool Down(object k) => now.Contains(k) && !before.Contains(k);
+            internal bool Up(object k) => !now.Contains(k) && before.Contains(k);
+        }
+
+        internal static Device buttons = new Device(), keys = new Device(), mouse = new Device();
         internal static Touch[] next = new Touch[0];
         static Touch[] current = new Touch[0];
 
         internal static void Reset()
         {
-            buttons.Clear(); keys.Clear(); mouse.Clear();
-            before.Clear(); held.Clear();
+            buttons = new Device(); keys = new Device(); mouse = new Device();
             next = current = new Touch[0];
         }
-        internal static void Set(HashSet<object> set, object name, bool down)
+        internal static void Set(Device device, object name, bool down)
         {
-            if (down) set.Add(name); else set.Remove(name);
+            if (down) device.held.Add(name); else device.held.Remove(name);
         }
         internal static void BeginFrame()
         {
-            foreach (var set in new[] { buttons, keys, mouse })
-            {
-                before[set] = held.TryGetValue(set, out var h) ? h : new HashSet<object>();
-                held[set] = new HashSet<object>(set);
-            }
+            buttons.Frame(); keys.Frame(); mouse.Frame();
             current = next;
             next = new Touch[0];
         }
 
-        static bool Now(HashSet<object> set, object n) => held.TryGetValue(set, out var h) && h.Contains(n);
-        static bool Before(HashSet<object> set, object n) => before.TryGetValue(set, out var h) && h.Contains(n);
-
-        public static bool GetButton(string buttonName) => Now(buttons, buttonName);
-        public static bool GetButtonDown(string buttonName) => Now(buttons, buttonName) && !Before(buttons, buttonName);
-        public static bool GetButtonUp(string buttonName) => !Now(buttons, buttonName) && Before(buttons, buttonName);
-        public static bool GetKeyDown(KeyCode key) => Now(keys, key) && !Before(keys, key);
-        public static bool GetMouseButton(int button) => Now(mouse, button);
-        public static bool GetMouseButtonUp(int button) => !Now(mouse, button) && Before(mouse, button);
+        public static bool GetButton(string buttonName) => buttons.Held(buttonName);
+        public static bool GetButtonDown(string buttonName) => buttons.Down(buttonName);
+        public static bool GetButtonUp(string buttonName) => buttons.Up(buttonName);
+        public static bool GetKeyDown(KeyCode key) => keys.Down(key);
+        public static bool GetMouseButton(int button) => mouse.Held(button);
+        public static bool GetMouseButtonUp(int button) => mouse.Up(button);
         public static int touchCount => current.Length;
         public static Touch[] touches => current.ToArray();
     }
