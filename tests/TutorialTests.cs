@@ -8,7 +8,7 @@ namespace BusGame.Tests
         static bool Shown(string name) => Play.Find(name) != null;
 
         [Fact]
-        public void TheFirstRunsTutorialStepsCompleteBySteeringPickingUpAndDroppingOff()
+        public void OnlyTheFirstRunHasTheTutorialItsStepsCompleteBySteeringPickingUpAndDroppingOff()
         {
             using var play = new Play(tutorial: true).Start();
             Assert.NotNull(Play.Find("TutorialCanvas"));
@@ -31,6 +31,10 @@ namespace BusGame.Tests
             Assert.Equal(GameManager.GameStatus.GameInProgress, play.Status);
             Assert.Equal(1, UnityEngine.Time.timeScale);
             Assert.Empty(UnityEngine.Engine.Errors);
+
+            play.BackToMenu();
+            play.Start();
+            Assert.Null(Play.Find("TutorialCanvas"));
         }
     }
 }
