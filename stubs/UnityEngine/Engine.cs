@@ -30,8 +30,6 @@ namespace UnityEngine
         public static List<Exception> Errors { get; } = new List<Exception>();
         /// <summary>Name of the scene loaded last.</summary>
         public static string SceneName { get; private set; }
-        /// <summary>Application.version, as the player settings would give it.</summary>
-        public static string Version { get; set; } = "1.0";
 
         // ---- entry points for the start ----
 

@@ -140,7 +140,8 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static string version => Engine.Version;
+        /// <summary>The player settings' version.</summary>
+        public static string version => "1.0";
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
     }
 
