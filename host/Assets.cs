@@ -23,7 +23,7 @@ namespace BusGame.Host
         public Passengers passengers;
         public SkinItem[] skins;
         public Shelf mainShelf;
-        public GameObject busPrefab, roadTile;
+        public GameObject busPrefab;
         public GameObject[] passengerPrefabs = new GameObject[4], busStopPrefabs = new GameObject[4], cars;
 
         /// <summary>Skin names and prices, in coins.</summary>
@@ -70,7 +70,7 @@ namespace BusGame.Host
             Prefab("prefabs/spawnables/road/Barrel", Mesh(new GameObject("Barrel")));
             Prefab("prefabs/spawnables/sidewalk/Bench", Mesh(new GameObject("Bench")));
             Prefab("prefabs/spawnables/sidewalk/Lamp", Mesh(new GameObject("Lamp")));
-            roadTile = Prefab("prefabs/Road", Engine.Build(() => { GameObject tile = Mesh(new GameObject("Road")); tile.AddComponent<RoadObject>(); return tile; }));
+            Prefab("prefabs/Road", Engine.Build(() => { GameObject tile = Mesh(new GameObject("Road")); tile.AddComponent<RoadObject>(); return tile; }));
         }
 
         static GameObject Prefab(string path, GameObject go)

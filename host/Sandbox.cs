@@ -20,7 +20,6 @@ namespace BusGame.Host
     public static class Sandbox
     {
         static GameObject cannonBall, farProp, spark;
-        static GameObject[] straightTiles;
 
         /// <summary>The sandbox's own prefabs, made once with the game's assets.</summary>
         public static void Prefabs(GameAssets a)
@@ -42,7 +41,7 @@ namespace BusGame.Host
                 return go;
             }));
             spark = Engine.MakePrefab(Engine.Build(() => Add<PoolableObj>(Obj("Spark"), ("lifeTime", 1f)).gameObject));
-            straightTiles = Enumerable.Range(0, 9).Select(i => Engine.Build(() =>
+            GameObject[] straightTiles = Enumerable.Range(0, 9).Select(i => Engine.Build(() =>
             {
                 GameObject go = a.Mesh(Obj("StraightTile" + i));
                 go.AddComponent<BoxCollider>();
