@@ -240,7 +240,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        internal Transform root => parentTransform is null ? this : parentTransform.root;
 
         internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
