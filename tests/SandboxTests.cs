@@ -81,7 +81,6 @@ namespace BusGame.Tests
         public void FadeStylesRunThroughSelectFunction()
         {
             using var play = Sandbox();
-            var black = Play.Find("FadeGroup").transform.parent.gameObject;
             play.Game.Click("FadeOutButton");
             var screen = Play.Find("BlackScreen").GetComponent<Image>();
             play.Game.Wait(0.5f);

@@ -65,7 +65,7 @@ namespace BusGame.Tests
 
             // A second car into the bus during the wobble costs nothing.
             float during = score.Health;
-            GameObject other = Object.Instantiate(car.gameObject, play.Bus.transform.position, Quaternion.identity);
+            Object.Instantiate(car.gameObject, play.Bus.transform.position, Quaternion.identity);
             play.Game.Wait(0.1f);
             Assert.InRange(during - score.Health, 0f, 0.01f);
             Assert.True(play.Until(() => !play.Bus.IsRotating, 10));
