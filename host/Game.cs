@@ -18,8 +18,9 @@ namespace BusGame.Host
     {
         public GameAssets Assets { get; private set; }
 
-        /// <summary>A fresh process: new assets and prefabs, scene 0 loaded, and the frames run until the menu is up.</summary>
-        public void Boot()
+        /// <summary>A fresh process: new assets and prefabs, scene 0 (or the scene given, as the editor plays the
+        /// open scene) loaded, and the frames run until the menu is up.</summary>
+        public void Boot(string scene = null)
         {
             Engine.Reset();
             AkSoundEngine.Reset();
@@ -27,7 +28,7 @@ namespace BusGame.Host
             Assets = new GameAssets();
             Sandbox.Prefabs(Assets);
             Scenes.Register(Assets);
-            Engine.LoadScene(0);
+            Engine.LoadScene(scene is null ? 0 : SceneIndex(scene));
             Wait(0.1f);
         }
 
@@ -103,13 +104,22 @@ namespace BusGame.Host
 
         public void Load(string scene)
         {
-            int index = int.TryParse(scene, out int i) ? i : Array.IndexOf(Scenes.Names, scene);
-            if (index < 0) throw new ArgumentException("No scene " + scene);
-            UnityEngine.SceneManagement.SceneManager.LoadScene(index);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(SceneIndex(scene));
             Frame();
         }
 
+        /// <summary>A scene's build index, from its name or the index itself.</summary>
+        static int SceneIndex(string scene)
+        {
+            int index = int.TryParse(scene, out int i) ? i : Array.IndexOf(Scenes.Names, scene);
+            if (index < 0) throw new ArgumentException("No scene " + scene);
+            return index;
+        }
+
         public void Quit() => Engine.Quit();
+
+        /// <summary>The app going to the background (a phone's home button) or coming back to it.</summary>
+        public void Background(bool away) => Engine.Background(away);
 
         /// <summary>Every active Text, then the game's state.</summary>
         public string Show()
@@ -154,6 +164,8 @@ namespace BusGame.Host
                 case "touch": Touch(w[1], w.Length > 2 && w[2] == "down"); break;
                 case "click": Click(arg); break;
                 case "load": Load(arg); break;
+                case "background": Background(true); break;
+                case "foreground": Background(false); break;
                 case "show": Console.WriteLine(Show()); break;
                 case "quit": return false;
                 default: Console.WriteLine("Unknown command: " + line); break;

@@ -48,6 +48,8 @@ namespace BusGame.Host
 
         static void Game(GameAssets a)
         {
+            // Loads _preload first when the scene is played without the __app object.
+            Add<DevPreload>(Obj("DevPreload"));
             GameObject spawnPoint = Obj("PlayerStartPos");
             Add<LevelManager>(Obj("LevelManager"), ("initSpeed", 1f), ("maxSpeed", 3f), ("acceleration", 0.1f),
                 ("playerObj", a.busPrefab), ("playerStartPos", spawnPoint.transform),

@@ -18,6 +18,17 @@ namespace BusGame.Tests
         }
 
         [Fact]
+        public void PlayingTheGameSceneDirectlyLoadsThePreloadFirst()
+        {
+            using var play = new Play(scene: "SolviTroGame");
+            Assert.Equal("SolviTroGame", Engine.SceneName);
+            Assert.NotNull(Play.Find("__app"));
+            Assert.Equal(GameManager.GameStatus.BeforeGameStart, play.Status);
+            Assert.Single(Object.FindObjectsOfType<SolviTro.Environment.LevelManager>());
+            Assert.Equal("Play", Play.Text("PlayButtonText"));
+        }
+
+        [Fact]
         public void MainMenuStopsTimeAndOpensAndClosesTheLeaderboard()
         {
             using var play = new Play();

@@ -19,7 +19,7 @@ namespace BusGame.Tests
         public readonly Game Game = new Game();
         public readonly string DataPath;
 
-        public Play(string dataPath = null, bool tutorial = false)
+        public Play(string dataPath = null, bool tutorial = false, string scene = null)
         {
             DataPath = dataPath ?? Directory.CreateTempSubdirectory("busgame").FullName;
             Environment.SetEnvironmentVariable("BUSGAME_DATA_PATH", DataPath);
@@ -27,7 +27,7 @@ namespace BusGame.Tests
             while (!File.Exists(Path.Combine(root, "BusGame.sln"))) root = Path.GetDirectoryName(root);
             Directory.SetCurrentDirectory(root);
             Console.SetOut(output);
-            Game.Boot();
+            Game.Boot(scene);
             if (!tutorial) Game.Assets.inventory.runTutorial = false;
         }
 

@@ -49,6 +49,23 @@ namespace BusGame.Tests
         }
 
         [Fact]
+        public void GoingToTheBackgroundSavesAndComingBackReadsTheSave()
+        {
+            using var play = new Play().Start();
+            string file = Path.Combine(play.DataPath, "BriveTra.gd");
+            Assert.False(File.Exists(file));
+            play.Game.Run("background");
+            Assert.Contains("<SaveManager", File.ReadAllText(file));
+            play.Game.Run("foreground");
+            Assert.Empty(Engine.Errors);
+
+            // Coming back reads the file before the regained focus writes it again.
+            File.WriteAllText(file, "not a save");
+            play.Game.Run("foreground");
+            Assert.IsType<System.InvalidOperationException>(Assert.Single(Engine.Errors));
+        }
+
+        [Fact]
         public void SavesAreWrittenAndTheInventoryIsKeptAcrossARestart()
         {
             string data;

@@ -138,9 +138,18 @@ namespace UnityEngine
         }
 
         /// <summary>Quitting the application sends OnApplicationQuit to every behaviour.</summary>
-        public static void Quit()
+        public static void Quit() => SendAll("OnApplicationQuit");
+
+        /// <summary>The app going to the background or coming back, as a phone's player tells every behaviour.</summary>
+        public static void Background(bool away)
         {
-            foreach (MonoBehaviour b in Live()) Send(b, "OnApplicationQuit");
+            SendAll(away ? "OnApplicationFocus" : "OnApplicationPause", false);
+            SendAll(away ? "OnApplicationPause" : "OnApplicationFocus", true);
+        }
+
+        static void SendAll(string message, params object[] args)
+        {
+            foreach (MonoBehaviour b in Live()) Send(b, message, args);
         }
 
         public static void SetButton(string name, bool held) => Input.Set(Input.buttons, name, held);
