@@ -137,14 +137,51 @@ namespace BusGame.Host
                 foreach (PassengerType type in new[] { PassengerType.Purple, PassengerType.Yellow, PassengerType.Green, PassengerType.Orange })
                     s.Append(' ').Append(type).Append(' ').Append(Bus.Instance.passengerCount(type));
                 s.AppendLine();
+                if (GameObject.Find("HUDCanvas")) s.AppendLine(Hud());
+                s.Append(World());
+                s.Append("skin: ").AppendLine(Bus.Instance.GetComponent<MeshFilter>().mesh.name);
             }
+            GameObject display = Engine.SceneName == Scenes.Names[2] ? GameObject.Find("Display") : null;
+            if (display) s.Append("display: ").AppendLine(display.GetComponent<MeshFilter>().mesh.name);
             if (Engine.SceneName == Scenes.Names[4]) s.Append(Sandbox.Show());
             s.Append("money: ").Append(Assets.inventory.Money);
             return s.ToString();
         }
 
+        /// <summary>What the HUD's pictures show: the stop radar's active colours and side, the multiplier
+        /// timer bar's fill and the fuel pointer's angle.</summary>
+        static string Hud()
+        {
+            var colours = new[] { PassengerType.Purple, PassengerType.Yellow, PassengerType.Green, PassengerType.Orange }
+                .Select(c => c.ToString()).Where(c => GameObject.Find(c + "Image"));
+            var sides = new[] { "Left", "Right" }.Where(side => GameObject.Find(side + "Image")).Select(side => side.ToLowerInvariant());
+            string radar = string.Join(' ', colours.DefaultIfEmpty("none").Concat(sides));
+            float fuel = GameObject.Find("FuelPointer").transform.localEulerAngles.z;
+            return FormattableString.Invariant($"hud: radar {radar}, timer {GameObject.Find("mult_timer_bar").GetComponent<Image>().fillAmount:F2}, fuel {Mathf.RoundToInt(fuel > 180 ? fuel - 360 : fuel)}");
+        }
+
+        /// <summary>The level's speed and distance, then each stop, pedestrian and car from 5 units behind
+        /// the bus to 60 ahead of it, nearest first, with its distance ahead of the bus.</summary>
+        static string World()
+        {
+            LevelManager level = LevelManager.Instance;
+            var s = new StringBuilder(FormattableString.Invariant($"world: speed {level.speed:F2}, distance {level.DistanceTraveled:F1}")).AppendLine();
+            var things = level.getStops().Select(stop => (stop.transform, "stop " + stop.Type + " " + Side(stop.transform)))
+                .Concat(level.getPedestrians().Select(p => (p.transform, "pedestrian " + (PassengerType)int.Parse(p.tag.Substring("Passenger ".Length)) + " " + Side(p.transform))))
+                .Concat(GameObject.FindGameObjectsWithTag("Car").Select(car => (car.transform, "car lane " + LaneOf(car.transform))))
+                .Select(thing => (z: thing.transform.position.z - Bus.Instance.transform.position.z, text: thing.Item2))
+                .Where(thing => thing.z >= -5 && thing.z <= 60).OrderBy(thing => Math.Abs(thing.z));
+            foreach (var (z, text) in things) s.AppendLine(FormattableString.Invariant($"{text} z {z:F1}"));
+            return s.ToString();
+        }
+
+        static string Side(Transform t) => t.position.x < 0 ? "left" : "right";
+
+        /// <summary>The lane, 1 to 3 from the left, that an object stands in.</summary>
+        static int LaneOf(Transform t) => Mathf.RoundToInt(t.position.x / PlayerCon.Instance.LaneWidth) + 2;
+
         /// <summary>The bus's lane, 1 to 3 from the left, from where it stands.</summary>
-        public static int Lane => Mathf.RoundToInt(Bus.Instance.transform.position.x / PlayerCon.Instance.LaneWidth) + 2;
+        public static int Lane => LaneOf(Bus.Instance.transform);
 
         /// <summary>Runs one typed command; false on quit.</summary>
         public bool Run(string line)
