@@ -18,6 +18,9 @@ namespace BusGame.Host
     {
         public GameAssets Assets { get; private set; }
 
+        /// <summary>The four passenger and stop colours, in the HUD's order.</summary>
+        static readonly PassengerType[] Colours = { PassengerType.Purple, PassengerType.Yellow, PassengerType.Green, PassengerType.Orange };
+
         /// <summary>A fresh process: new assets and prefabs, scene 0 (or the scene given, as the editor plays the
         /// open scene) loaded, and the frames run until the menu is up.</summary>
         public void Boot(string scene = null)
@@ -134,7 +137,7 @@ namespace BusGame.Host
                 Vector3 p = Bus.Instance.transform.position;
                 s.AppendLine(FormattableString.Invariant($"bus: lane {Lane}, position ({p.x:F2}, {p.y:F2}, {p.z:F2})"));
                 s.Append("passengers:");
-                foreach (PassengerType type in new[] { PassengerType.Purple, PassengerType.Yellow, PassengerType.Green, PassengerType.Orange })
+                foreach (PassengerType type in Colours)
                     s.Append(' ').Append(type).Append(' ').Append(Bus.Instance.passengerCount(type));
                 s.AppendLine();
                 if (GameObject.Find("HUDCanvas")) s.AppendLine(Hud());
@@ -152,8 +155,7 @@ namespace BusGame.Host
         /// timer bar's fill and the fuel pointer's angle.</summary>
         static string Hud()
         {
-            var colours = new[] { PassengerType.Purple, PassengerType.Yellow, PassengerType.Green, PassengerType.Orange }
-                .Select(c => c.ToString()).Where(c => GameObject.Find(c + "Image"));
+            var colours = Colours.Select(c => c.ToString()).Where(c => GameObject.Find(c + "Image"));
             var sides = new[] { "Left", "Right" }.Where(side => GameObject.Find(side + "Image")).Select(side => side.ToLowerInvariant());
             string radar = string.Join(' ', colours.DefaultIfEmpty("none").Concat(sides));
             float fuel = GameObject.Find("FuelPointer").transform.localEulerAngles.z;
@@ -165,11 +167,12 @@ namespace BusGame.Host
         static string World()
         {
             LevelManager level = LevelManager.Instance;
+            float bus = Bus.Instance.transform.position.z;
             var s = new StringBuilder(FormattableString.Invariant($"world: speed {level.speed:F2}, distance {level.DistanceTraveled:F1}")).AppendLine();
-            var things = level.getStops().Select(stop => (stop.transform, "stop " + stop.Type + " " + Side(stop.transform)))
-                .Concat(level.getPedestrians().Select(p => (p.transform, "pedestrian " + (PassengerType)int.Parse(p.tag.Substring("Passenger ".Length)) + " " + Side(p.transform))))
-                .Concat(GameObject.FindGameObjectsWithTag("Car").Select(car => (car.transform, "car lane " + LaneOf(car.transform))))
-                .Select(thing => (z: thing.transform.position.z - Bus.Instance.transform.position.z, text: thing.Item2))
+            var things = level.getStops().Select(stop => (stop.transform, text: "stop " + stop.Type + " " + Side(stop.transform)))
+                .Concat(level.getPedestrians().Select(p => (p.transform, text: "pedestrian " + (PassengerType)int.Parse(p.tag.Substring("Passenger ".Length)) + " " + Side(p.transform))))
+                .Concat(GameObject.FindGameObjectsWithTag("Car").Select(car => (car.transform, text: "car lane " + LaneOf(car.transform))))
+                .Select(thing => (z: thing.transform.position.z - bus, thing.text))
                 .Where(thing => thing.z >= -5 && thing.z <= 60).OrderBy(thing => Math.Abs(thing.z));
             foreach (var (z, text) in things) s.AppendLine(FormattableString.Invariant($"{text} z {z:F1}"));
             return s.ToString();
