@@ -19,7 +19,7 @@ public class RoadManager : MonoBehaviour
     private int lastCurrentTile;
     
     [Tooltip("NOTE: numRoads_Total must be greater than numRoads_Visible*2 + 1.  A lower value will result in no road population among other errors.")]
-    public int numRoads_Total = 5;
+    public int numRoads_Total = 6;
     public int numRoads_Visible = 2;
 
     public float roadDensity = 1f;

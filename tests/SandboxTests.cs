@@ -116,10 +116,16 @@ namespace BusGame.Tests
             Assert.True(Play.Find("SimplePlayer").transform.position.z > 2);
             Assert.True(Get<ImageEffectBase>("EffectCamera").enabled);
             Assert.False(Get<ImageEffectBase>("PlainCamera").enabled);
-            Assert.Equal(3, Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("FarProp")));
+            // The far props chain along z, each one a prop's depth ahead of the last.
+            var far = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("FarProp")).Select(t => t.position).OrderBy(p => p.z).ToList();
+            Assert.Equal(3, far.Count);
+            Assert.All(far.Skip(1), p => Assert.Equal(12, p.x));
+            Assert.All(far.Zip(far.Skip(1)), pair => Assert.InRange(pair.Second.z - pair.First.z, 1, 1.2f));
             Assert.InRange(Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("Spark")), 1, 4);
             Assert.True(Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("StraightTile")) >= 3);
             Assert.True(Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("CurvedTile")) >= 4);
+            // A new curved tile is laid on from the last one, not far below it.
+            Assert.False(play.Until(() => Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith("CurvedTile") && t.position.y < -10), 6));
             play.Game.Click("TempStoreButton");
             Assert.Equal("Store", Engine.SceneName);
             play.Game.Load("Sandbox");

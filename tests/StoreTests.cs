@@ -69,6 +69,7 @@ namespace BusGame.Tests
         public void SavesAreWrittenAndTheInventoryIsKeptAcrossARestart()
         {
             string data;
+            int money;
             using (var play = new Play().Start())
             {
                 data = play.DataPath;
@@ -90,10 +91,12 @@ namespace BusGame.Tests
                 File.Delete(Path.Combine(data, "BriveTra.gd"));
                 play.Game.Quit();
                 Assert.True(File.Exists(Path.Combine(data, "BriveTra.gd")));
+                money = play.Game.Assets.inventory.Money;
+                Assert.InRange(money, 1, 9);
             }
             using (var again = new Play(data))
             {
-                Assert.Equal(1, again.Game.Assets.inventory.Money);
+                Assert.Equal(money, again.Game.Assets.inventory.Money);
                 Assert.False(again.Game.Assets.inventory.runTutorial);
                 Assert.Same(again.Game.Assets.skins[2], again.Game.Assets.inventory.activeSkin);
                 Assert.Same(again.Game.Assets.skins[2].mesh, Bus.Instance.GetComponent<MeshFilter>().mesh);

@@ -73,6 +73,29 @@ namespace BusGame.Tests
         }
 
         [Fact]
+        public void ACarPushedIntoTheSlowStateReturnsToNormalAndARadarSeesOnlyWhatIsInRangeNow()
+        {
+            using var play = new Play().Start();
+            CarAI car = null;
+            Assert.True(play.Until(() => (car = Object.FindObjectsOfType<CarAI>().FirstOrDefault(c => c.enabled)) != null, 20));
+            car.pushSlowState = car.testState = true;
+            play.Game.Wait(0.1f);
+            Assert.Equal(CarAI.CarState.Slow, car.CurrentState);
+            Assert.True(play.Until(() => car.CurrentState == CarAI.CarState.Normal, 2));
+
+            // A radar left with its unset layer mask scans every layer.
+            var radar = new GameObject("Radar").AddComponent<Radar>();
+            radar.tagFilter = "Car";
+            radar.excludedObjects = new List<Collider>();
+            radar.transform.position = car.transform.position;
+            radar.FireRadar();
+            Assert.True(radar.IsOccupied);
+            radar.transform.position = car.transform.position + new Vector3(0, 50, 0);
+            radar.FireRadar(2);
+            Assert.False(radar.IsOccupied);
+        }
+
+        [Fact]
         public void SpeedDistanceAndTheTunnelCycleRunWithSpawnersRecyclingTheirObjects()
         {
             using var play = new Play().Start();
@@ -81,8 +104,14 @@ namespace BusGame.Tests
             int activations = 0;
             bool tunnel = false, ducked = false;
             var active = new HashSet<GameObject>();
+            var areas = new HashSet<int>();
+            int overlaps = 0;
             play.Until(() =>
             {
+                areas.Add(RoadSpawner.Instance.curArea);
+                // Passengers of a group stand one behind the other along their spawner's side.
+                var spots = Object.FindObjectsOfType<AiPedestrian>().Select(p => p.transform.position).ToList();
+                overlaps += spots.Count(a => spots.Any(b => a != b && a.x == b.x && Mathf.Abs(a.z - b.z) < 0.55f));
                 var now = Object.FindObjectsOfType<AiPedestrian>().Select(p => p.gameObject).ToList();
                 activations += now.Count(p => !active.Contains(p));
                 active = new HashSet<GameObject>(now);
@@ -96,6 +125,9 @@ namespace BusGame.Tests
             Assert.True(tunnel);
             Assert.True(ducked);
             Assert.NotEqual(0, RoadSpawner.Instance.curArea);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, areas.OrderBy(a => a));
+            Assert.Equal(0, overlaps);
+            Assert.InRange(LevelManager.Instance.RunTime - GameManager.Instance.TimeSinceStartedRunning, 0, 0.05f);
             Assert.True(activations > seen.Count, activations + " activations of " + seen.Count + " pedestrians");
             Assert.Empty(Engine.Errors);
         }

@@ -22,6 +22,7 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int Min(int a, int b) => Math.Min(a, b);
         internal static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpAngle(float a, float b, float t)

@@ -13,9 +13,9 @@ namespace SolviTro.Environment {
 	/// </summary>
 	public class LevelManager : MonoBehaviour
     {
-        private List<GameObject> pedestrians;
+        private List<GameObject> pedestrians = new List<GameObject>();
 
-        private List<BusStop> busStops;
+        private List<BusStop> busStops = new List<BusStop>();
 
         protected static LevelManager _instance;
         [Space(5)]
@@ -489,9 +489,7 @@ namespace SolviTro.Environment {
 
         void sendRunningTime()
         {
-            // This is the seconds field of the current UTC clock (0 to 59), not the elapsed run
-            // time.
-            GameManager.Instance.TimeSinceStartedRunning = DateTime.UtcNow.Second;
+            GameManager.Instance.TimeSinceStartedRunning = runningTime;
         }
 
         /// <summary>

@@ -55,9 +55,9 @@ namespace SolviTro.Spawners
                          "/area" + index);
             }while(objs.Length > 0);
 
-            // index is the first empty folder, so this leaves out the last non-empty area as well;
-            // with area0 to area3 present the array holds 3 entries.
-            areas = new int[index - 1];
+            // index is the first empty folder, so with area0 to area3 present the array holds 4
+            // entries.
+            areas = new int[index];
 
             for (int i = 0; i < areas.Length; i++)
             {
@@ -112,11 +112,10 @@ namespace SolviTro.Spawners
         public virtual void OnTransitionEnd()
         {
             int index;
-            // Picks any area except 0 and the previous one; with fewer than three areas this loop
-            // never ends.
+            // Picks any area except 0 and, when there is another to pick, the previous one.
             do
                 index = Random.Range(1, areas.Length);
-            while (index == lastArea);
+            while (index == lastArea && areas.Length > 2);
 
             this.curArea = index;
         }

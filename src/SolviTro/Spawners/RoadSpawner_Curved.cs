@@ -26,7 +26,7 @@ namespace SolviTro.Spawners
         void SpawnRoad()
         {
             accCurr = Spawn(areaMin, areaMax, accLast.transform.position
-                + new Vector3(0, -1024, Mathf.Cos(accLast.transform.rotation.eulerAngles.x * Mathf.Deg2Rad) * (roadLength - Time.deltaTime)));
+                + new Vector3(0, 0, Mathf.Cos(accLast.transform.rotation.eulerAngles.x * Mathf.Deg2Rad) * (roadLength - Time.deltaTime)));
             accLast = accCurr;
         }
 

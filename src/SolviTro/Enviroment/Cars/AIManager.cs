@@ -49,7 +49,7 @@ namespace SolviTro.Enviroment.Cars
         /// </summary>
         /// <value></value>
         //Setup to return the singleton instance
-        public AIManager Instance
+        public static AIManager Instance
         {
             get
             {

@@ -170,13 +170,13 @@ namespace SolviTro.Enviroment.Cars
                     NormalState();
                     break;
                 case CarState.LaneSwitching:
-                    NormalState();
+                    LaneSwitchingState();
                     break;
                 case CarState.Slow:
-                    NormalState();
+                    SlowState();
                     break;
                 case CarState.Fast:
-                    NormalState();
+                    FastState();
                     break;
                 default:
                     break;
@@ -489,6 +489,8 @@ namespace SolviTro.Enviroment.Cars
             // If middle lane is the only one available, slow down or speed up depending on what is in front
             if (leftRight.All(x => x))
             {
+                // No lane switch runs, so the flag is cleared here instead of by SwitchLanes.
+                isSwitchingLanes = false;
                 if (radar.IsFront(10, true))
                 {
                     PopState();

@@ -83,10 +83,9 @@ namespace SolviTro.Enviroment.Cars
                     int Qnum = (int)((float)a.second / angle);
                     if (a.first == Side.Left)
                     {
-                        // A Left hit at exactly 180 degrees gives Qnum equal to numberOfQuadrants
-                        // / angle, and adding the half can run past the array. The catch below
-                        // logs that and returns only the quadrants collected before it.
-                        Qnum = quadrantNumbers[Qnum + halfNumberQuadrants];
+                        // A Left hit at exactly 180 degrees with an even count would run one past
+                        // the array, so it is kept in the last sector.
+                        Qnum = quadrantNumbers[Mathf.Min(Qnum + halfNumberQuadrants, numberOfQuadrants - 1)];
                     }
                     else if (a.first == Side.Front)
                     {

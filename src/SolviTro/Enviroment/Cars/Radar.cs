@@ -81,14 +81,13 @@ namespace SolviTro.Enviroment.Cars
             overlapObjs.Clear();
             angles.Clear();
             count = 0;
-            // The two overloads stamp this from different clocks: level-load time here, and real
-            // time since startup in FireRadar(rad).
+            isOccupied = false;
+            // Both overloads stamp this with the time since the level loaded.
             lastRadarUpdate = Time.timeSinceLevelLoad;
             Collider[] collidersInRange = null;
 
-            // LayerMask is a struct, so this test never passes and the masked call is always the
-            // one used. An unset mask of 0 therefore matches nothing.
-            if(layerMask == null)
+            // An unset mask of 0 scans every layer.
+            if(layerMask == 0)
             {
                 collidersInRange = Physics.OverlapSphere(myTransform.position, radius);
             }
@@ -106,8 +105,7 @@ namespace SolviTro.Enviroment.Cars
                 // tagFilter must not be null here. Leaving it empty accepts every tag.
                 if(tagFilter.Length == 0)
                 {
-                    // isOccupied is never set back to false, so once any scan finds something it
-                    // stays true.
+                    // isOccupied is cleared at the start of each scan, so it tells of the last one.
                     isOccupied = true;
                     CollectInfo(c);
                 }
@@ -124,12 +122,11 @@ namespace SolviTro.Enviroment.Cars
             overlapObjs.Clear();
             angles.Clear();
             count = 0;
-            // Real time keeps running while Time.timeScale is changed, unlike the clock in
-            // FireRadar().
-            lastRadarUpdate = Time.realtimeSinceStartup;
+            isOccupied = false;
+            lastRadarUpdate = Time.timeSinceLevelLoad;
             Collider[] collidersInRange = null;
 
-            if (layerMask == null)
+            if (layerMask == 0)
             {
                 collidersInRange = Physics.OverlapSphere(myTransform.position, rad);
             }

@@ -52,8 +52,8 @@ namespace SolviTro.Environment.BusStops
             //We then initialize busStopSpawnLocations to the numberOfBusStopSpawns
             busStopSpawnLocations = new Transform[numberOfBusStopSpawns];
             //We then link the spawn locations to our objects in the scene.
-            GameObject BusStopLeftSpawn = GameObject.Find("RightBusStopSpawn");
-            GameObject BusStopRightSpawn = GameObject.Find("LeftBusStopSpawn");
+            GameObject BusStopLeftSpawn = GameObject.Find("LeftBusStopSpawn");
+            GameObject BusStopRightSpawn = GameObject.Find("RightBusStopSpawn");
 
             //First error check to make sure the bus stop spawn locations are not null in the scene. 
             if (BusStopLeftSpawn == null || BusStopRightSpawn == null)
@@ -163,9 +163,8 @@ namespace SolviTro.Environment.BusStops
             // If it is zero we give the stop a default random color.
             if (passengers == 0)
             {
-                // The int overload excludes the upper bound, so this only yields enum values 1 to
-                // 3.
-                return (PassengerType)UnityEngine.Random.Range(1, 4);
+                // The int overload excludes the upper bound, so this yields enum values 1 to 4.
+                return (PassengerType)UnityEngine.Random.Range(1, 5);
             }
             // We check to see if any of the colors is not within Reason. 
             // This is no color is not be spawned if it gets to a point when it's completly empty of that given color. 

@@ -85,7 +85,6 @@ namespace SolviTro.Environment.Pedestrians {
             if (spawnMore && !isTransitionOn) {
                 spawnMore = false;
                 AutomaticSpawner (true);
-                CheckSpawn ();
             }
         }
 
@@ -172,16 +171,16 @@ namespace SolviTro.Environment.Pedestrians {
                 objToSpawn.transform.position = transform.position;
                 float dist = transform.InverseTransformPoint (lastSpawnTransform.position).z;
 
-                // Offsets sideways by the last passenger's depth plus half of each size, so the
-                // two don't overlap.
-                objToSpawn.transform.position += transform.rotation * Vector3.right * ((dist + lastSpawnTransform.GetComponent<PoolableObj>().Size.z / 2 + objToSpawn.GetComponent<PoolableObj>().Size.z / 2));
+                // Offsets along the spawner's z by the last passenger's depth plus half of each
+                // size, so the two don't overlap.
+                objToSpawn.transform.position += transform.rotation * Vector3.forward * ((dist + lastSpawnTransform.GetComponent<PoolableObj>().Size.z / 2 + objToSpawn.GetComponent<PoolableObj>().Size.z / 2));
 
                 // Half a random gap is added, clamped per axis to the configured ranges.
                 objToSpawn.transform.position += transform.rotation * ClampPosition (MathHelper.Random3dVec (minGap, maxGap) / 2.0f);
-                objToSpawn.GetComponent<PoolableObj> ().TriggerOnSpawnComplete ();
-                nextSpawnDistance = objToSpawn.GetComponent<PoolableObj> ().Size.z / 2;
-                lastSpawnTransform = objToSpawn.transform;
             }
+            objToSpawn.GetComponent<PoolableObj> ().TriggerOnSpawnComplete ();
+            nextSpawnDistance = objToSpawn.GetComponent<PoolableObj> ().Size.z / 2;
+            lastSpawnTransform = objToSpawn.transform;
         }
 
         protected virtual void CheckSpawn () {
@@ -198,8 +197,9 @@ namespace SolviTro.Environment.Pedestrians {
             // A missing or pooled-away last passenger starts a new group at a random gap from the
             // spawner.
             if (lastSpawnTransform == null || !lastSpawnTransform.gameObject.activeInHierarchy) {
+                lastSpawnTransform = null;
                 PassengerSpawn (transform.position + MathHelper.Random3dVec (minGap, maxGap));
-            } else if (transform.InverseTransformDirection (lastSpawnTransform.position).z < -nextSpawnDistance) {
+            } else if (transform.InverseTransformPoint (lastSpawnTransform.position).z < -nextSpawnDistance) {
                 Vector3 spawnPos = transform.position;
                 PassengerSpawn (spawnPos);
             }

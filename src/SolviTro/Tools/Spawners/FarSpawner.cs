@@ -6,7 +6,7 @@ using SolviTro.Tools.Spawners;
 namespace SolviTro.Tools.Spawners
 {
     /// <summary>
-    /// Places pooled objects in a chain along the spawner's rotated x axis. It spawns again once
+    /// Places pooled objects in a chain along the spawner's rotated z axis. It spawns again once
     /// the last object has moved far enough behind.
     /// </summary>
     public class FarSpawner : Spawner
@@ -88,7 +88,7 @@ namespace SolviTro.Tools.Spawners
 
                 // Offset is the last object's local z plus half of each depth. Last at z 4 with
                 // depths 2 and 3 gives 4 + 1 + 1.5 = 6.5.
-                spawnedObj.transform.position += (transform.rotation * Vector3.right)
+                spawnedObj.transform.position += (transform.rotation * Vector3.forward)
                                                  * (distance
                                                      + lastSpawnTransform.GetComponent<PoolableObj>().Size.z / 2
                                                      + spawnedObj.GetComponent<PoolableObj>().Size.z / 2);
@@ -97,12 +97,13 @@ namespace SolviTro.Tools.Spawners
                 // frame. A gap of (2, 0, 4) becomes (1, 0, 2) before clamping.
                 spawnedObj.transform.position += transform.rotation * ClampPosition(MathHelper.Random3dVec(minGap, maxGap) / 2);
 
-                spawnedObj.GetComponent<PoolableObj>().TriggerOnSpawnComplete();
-                // The next spawn waits until this object is half its own depth behind.
-                nextSpawnDistance = spawnedObj.GetComponent<PoolableObj>().Size.z / 2;
-                lastSpawnTransform = spawnedObj.transform;
-
             }
+
+            // The first object of a chain keeps the position it was spawned at.
+            spawnedObj.GetComponent<PoolableObj>().TriggerOnSpawnComplete();
+            // The next spawn waits until this object is half its own depth behind.
+            nextSpawnDistance = spawnedObj.GetComponent<PoolableObj>().Size.z / 2;
+            lastSpawnTransform = spawnedObj.transform;
         }
 
         protected virtual void CheckSpawn()
@@ -119,10 +120,11 @@ namespace SolviTro.Tools.Spawners
             // A last object that went back to its pool also restarts the chain.
             if (lastSpawnTransform == null || !lastSpawnTransform.gameObject.activeInHierarchy)
             {
+                lastSpawnTransform = null;
                 DistanceSpawn(transform.position + MathHelper.Random3dVec(minGap, maxGap));
             }
 
-            else if (transform.InverseTransformDirection(lastSpawnTransform.position).z < -nextSpawnDistance)
+            else if (transform.InverseTransformPoint(lastSpawnTransform.position).z < -nextSpawnDistance)
             {
                 // DistanceSpawn places the object relative to the last one, so spawning at the
                 // spawner itself is enough here.
