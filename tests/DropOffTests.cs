@@ -55,6 +55,8 @@ namespace BusGame.Tests
         public void MultiplierStopsAtItsMaximumAndDropsByOneWhenItsTimerRunsOut()
         {
             using var play = new Play().Start();
+            // No traffic, so no car hit resets the multiplier while its timers run out.
+            UnityEngine.Object.FindObjectOfType<SolviTro.Enviroment.Cars.AIManager>().enabled = false;
             Score score = LevelManager.Instance.score;
             var drop = new PassengerActionArgs(PassengerType.Green, PassengerType.Green, ActionType.DropOff);
             for (int i = 0; i < 6; i++) score.passengerDropped(drop);
@@ -66,8 +68,29 @@ namespace BusGame.Tests
             ScoreInfo info = LevelManager.Instance.scoreInfo();
             Assert.Equal(4, score.Multiplier);
             Assert.InRange(info.timePercent, 0.95f, 1f);
+            play.Game.Wait(10.1f);
+            LevelManager.Instance.scoreInfo();
+            Assert.Equal(3, score.Multiplier);
             score.onMistake();
             Assert.Equal(1, score.Multiplier);
+        }
+
+        [Fact]
+        public void ASecondBusTakesOverTheControllerAndTheDropOffsOfTheOldOne()
+        {
+            using var play = new Play().Start();
+            BusStop stop = ReachStop(play);
+            Bus old = play.Bus;
+            play.Game.Assets.passengers.addPassenger(stop.Type);
+            play.Game.Assets.passengers.addPassenger(stop.Type);
+            var bus = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(old.gameObject);
+            play.Game.Wait(0.1f);
+            Assert.Empty(UnityEngine.Engine.Errors);
+            Assert.True(old == null);
+            Assert.Same(bus.GetComponent<PlayerCon>(), PlayerCon.Instance);
+
+            play.Game.Click(stop.Type.ToString());
+            Assert.Equal(1, play.Bus.passengerCount(stop.Type));
         }
 
         [Fact]

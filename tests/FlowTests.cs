@@ -96,13 +96,13 @@ namespace BusGame.Tests
             Assert.False(GameManager.Instance.showHUDDebug);
             play.Game.Click("ExitOptionsButton");
             play.Start();
-            Assert.Contains("Wwise: PostTrigger Bus_SlowingDown on Bus (suspended, not played)", play.Log);
+            Assert.Contains("Wwise: PostTrigger Bus_Rev on Bus (suspended, not played)", play.Log);
             play.BackToMenu();
             play.Game.Click("OptionsButton");
             play.Game.Click("MusicOn");
             Assert.Contains("Wwise: WakeupFromSuspend", play.Log);
             play.Start();
-            Assert.EndsWith("Wwise: PostTrigger Bus_SlowingDown on Bus", play.Log.Split('\n').Last(l => l.Contains("Bus_SlowingDown")).TrimEnd());
+            Assert.EndsWith("Wwise: PostTrigger Bus_Rev on Bus", play.Log.Split('\n').Last(l => l.Contains("Bus_Rev")).TrimEnd());
         }
 
         [Fact]

@@ -15,9 +15,9 @@ namespace BusGame.Tests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(play.Log, "SetState Music = Main_Menu"));
             play.Start();
             Assert.Contains("Wwise: SetState Music = background", play.Log);
-            Assert.Contains("Wwise: PostTrigger Bus_SlowingDown on Bus", play.Log);
-            play.BackToMenu();
             Assert.Contains("Wwise: PostTrigger Bus_Rev on Bus", play.Log);
+            play.BackToMenu();
+            Assert.Contains("Wwise: PostTrigger Bus_SlowingDown on Bus", play.Log);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(play.Log, "SetState Music = Main_Menu").Count);
         }
 

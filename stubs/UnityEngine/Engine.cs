@@ -283,6 +283,7 @@ namespace UnityEngine
 
         static void Forget(Component c)
         {
+            if (c is MonoBehaviour b && b.awoken) Send(b, "OnDestroy");
             c.destroyed = true;
             coroutines.RemoveAll(co => co.owner == (object)c);
             invokes.RemoveAll(d => d.owner == (object)c);

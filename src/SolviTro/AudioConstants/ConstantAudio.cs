@@ -52,12 +52,12 @@ namespace SolviTro.AudioConstants
         /// </summary>
         public static uint BusStop {
             get {
-                return AkSoundEngine.GetIDFromString("Bus_Rev");
+                return AkSoundEngine.GetIDFromString("Bus_SlowingDown");
             }
         }
         public static uint BusStart {
             get {
-                return AkSoundEngine.GetIDFromString("Bus_SlowingDown");
+                return AkSoundEngine.GetIDFromString("Bus_Rev");
             }
         }
         public static uint BadDropoff {

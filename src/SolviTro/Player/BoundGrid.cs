@@ -56,10 +56,9 @@ namespace SolviTro.Player {
         public void Awake () {
             if (_instance != null) {
                 Debug.LogWarning ("Bound Grid has already been instantiated. Deleting old , instantiating new");
-                // A second instance destroys the existing one and clears Instance, so Instance
-                // stays null until another Awake.
+                // A second instance destroys the existing one and takes its place.
                 Destroy (Instance.gameObject);
-                _instance = null;
+                _instance = this;
             } else {
                 _instance = this;
             }

@@ -24,11 +24,12 @@ namespace SolviTro.Player
             set
             {
                 if(PlayerCon.Instance != null)
+                {
                     Debug.LogWarning("There exist another PlayerCon");
+                    playercon = PlayerCon.Instance;
+                }
                 else
                     playercon = gameObject.AddComponent<PlayerCon>();
-                // This runs even when no PlayerCon was added, in which case playercon is still
-                // unassigned and the assignment throws.
                 playercon.LaneChangeSpeed = .05f;
             }
         }
@@ -42,7 +43,7 @@ namespace SolviTro.Player
         public void Awake()
         {
             // The value passed is ignored; assigning runs the setter, which adds a PlayerCon only
-            // if none exists yet.
+            // if none exists yet, and sets the lane change speed of the one in use.
             _instance = null;
         }
 

@@ -35,6 +35,7 @@ namespace SolviTro.Player
         [SerializeField] 
         private float DropOffLength = 6f;
         private bool runOnce = true;
+        private InputManager.input dropOffPurple, dropOffGreen, dropOffOrange, dropOffYellow;
 
         [Space(5)]
         [Header("Bus Rotation Variables")]
@@ -129,14 +130,27 @@ namespace SolviTro.Player
             // The input event names and the passenger colours differ on purpose here: the blue
             // button drops Purple and the red button drops Orange, matching the tag mapping in
             // PickUp.
-            InputManager.Instance.DropOffBluePassenger += () => DropOff(PassengerType.Purple);
-            InputManager.Instance.DropOffGreenPassenger += () => DropOff(PassengerType.Green);
-            InputManager.Instance.DropOffRedPassenger += () => DropOff(PassengerType.Orange);
-            InputManager.Instance.DropOffYellowPassenger += () => DropOff(PassengerType.Yellow);
+            InputManager.Instance.DropOffBluePassenger += dropOffPurple = () => DropOff(PassengerType.Purple);
+            InputManager.Instance.DropOffGreenPassenger += dropOffGreen = () => DropOff(PassengerType.Green);
+            InputManager.Instance.DropOffRedPassenger += dropOffOrange = () => DropOff(PassengerType.Orange);
+            InputManager.Instance.DropOffYellowPassenger += dropOffYellow = () => DropOff(PassengerType.Yellow);
 
             // Gets Components
             meshRendComp = GetComponent<MeshRenderer>();
             passengerTextCounter = GetComponentInChildren<Text>();
+        }
+
+        /// <summary>
+        /// The input manager can outlive this bus, so the drop-off handlers are taken off it here.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (InputManager.Instance == null)
+                return;
+            InputManager.Instance.DropOffBluePassenger -= dropOffPurple;
+            InputManager.Instance.DropOffGreenPassenger -= dropOffGreen;
+            InputManager.Instance.DropOffRedPassenger -= dropOffOrange;
+            InputManager.Instance.DropOffYellowPassenger -= dropOffYellow;
         }
 
 
@@ -161,7 +175,7 @@ namespace SolviTro.Player
                 if (dropOffVacSwitch == false)
                 {
                     // runOnce keeps the vacuum start sound from being posted every frame while the
-                    // button is held; it is re-armed when the mouse button is released.
+                    // button is held; it is re-armed when the mouse button or Action is released.
                     if (runOnce && GameManager.Instance.Status == GameManager.GameStatus.GameInProgress)
                     {
                         runOnce = false;
@@ -171,7 +185,7 @@ namespace SolviTro.Player
                 }
             }
             //Manage Wwise Sounds
-            if (Input.GetMouseButtonUp(0))
+            if (Input.GetMouseButtonUp(0) || Input.GetButtonUp("Action"))
             {
                 runOnce = true;
                 if (GameManager.Instance.Status == GameManager.GameStatus.GameInProgress)

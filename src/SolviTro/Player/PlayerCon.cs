@@ -54,13 +54,12 @@ namespace SolviTro.Player
 		public void Awake()
 		{
 
-			// When one already exists, the old object is destroyed and the slot cleared, but this
-			// new one does not take its place.
+			// When one already exists, the old object is destroyed and this new one takes its place.
 			if (_instance != null)
 			{
 				Debug.LogWarning("Player Controller is already in play. Deleting old, instantiating new!", this.gameObject);
 				Destroy(Instance.gameObject);
-				_instance = null;
+				_instance = this;
 			}
 			else
 			{

@@ -39,13 +39,14 @@ namespace SolviTro.Player {
 		// Display wrong spot and increase mistake tics
 		private static bool checkPlayerMistake(int location) {
 
-			// A location of 1 counts a mistake when either the right or the left grid flag is set.
-			if (location == 1 && boundGrid.RightGrid) //1 refers to Right
+			// Locations are getPlayerLocation's: a mistake is a flagged grid one lane beside the
+			// player, so the centre (1) counts either side and a side (0 or 2) counts the centre.
+			if (location == 1 && boundGrid.RightGrid) //1 refers to Center
 				return true;
 			if (location == 1 && boundGrid.LeftGrid)
 				return true;
 			
-			if (location == 2 || location == 0) { //2 refers to Center
+			if (location == 2 || location == 0) { //0 and 2 refer to Left and Right
 				if(boundGrid.CenterGrid)
 					return true;
 			}

@@ -229,8 +229,10 @@ namespace SolviTro.Player
             // Takesoff multiplier when final timer is hit
             if(runUpdate && Time.time > finalMultTimer)
             {
-                Multiplier--;
+                // Cleared first, as the setter restarts the timer while the multiplier stays above
+                // its minimum.
                 runUpdate = false;
+                Multiplier--;
             }
             // Determine the return value for the time percentage
             if(Time.time > finalMultTimer)
