@@ -48,11 +48,16 @@ namespace BusGame.Tests
         {
             using var play = Sandbox();
             var bus = Play.Find("SandboxBus");
+            // Keys are read on every frame, also on one without a fixed step.
+            Time.timeScale = 0;
             play.Game.Key("Q");
             Assert.False(bus.GetComponent<MeshRenderer>().enabled);
+            Time.timeScale = 1;
             play.Game.Wait(1.2f);
             Assert.True(bus.GetComponent<MeshRenderer>().enabled);
+            Time.timeScale = 0;
             play.Game.Key("Space");
+            Time.timeScale = 1;
             play.Game.Wait(0.25f);
             Assert.InRange(Get<Image>("GasMeter").fillAmount, 0.8f, 0.95f);
             Assert.InRange(Get<SpriteRenderer>("FeedbackSprite").color.a, 0.1f, 0.9f);

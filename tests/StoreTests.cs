@@ -30,6 +30,9 @@ namespace BusGame.Tests
             Assert.Equal("Active", Play.Text("Cost"));
             var cherry = play.Game.Assets.skins[1];
             Assert.Same(cherry, play.Game.Assets.inventory.activeSkin);
+            var backEnd = Play.Find("Store").GetComponent<SolviTro.Store.Display.Store>().backEnd;
+            Assert.False(backEnd.purchase((string)cherry));
+            Assert.Equal(3, play.Game.Assets.inventory.Money);
             Assert.Same(cherry.mesh, Play.Find("Display").GetComponent<MeshFilter>().mesh);
 
             play.Game.Click("RightButton");
@@ -63,6 +66,12 @@ namespace BusGame.Tests
             File.WriteAllText(file, "not a save");
             play.Game.Run("foreground");
             Assert.IsType<System.InvalidOperationException>(Assert.Single(Engine.Errors));
+
+            // What is read is what the next save writes.
+            File.WriteAllText(file, "<SaveManager><score>7</score></SaveManager>");
+            play.Game.Run("foreground");
+            Assert.Contains("<score>7</score>", File.ReadAllText(file));
+            Assert.Equal("{\"highscore\":7.0}", File.ReadAllText(Path.Combine(play.DataPath, "highScore.dat")));
         }
 
         [Fact]

@@ -41,6 +41,7 @@ public class CarFlash : MonoBehaviour
 	public float lenght;
 	private MeshRenderer meshRendComp;
 	private bool blink;
+	private bool flashing;
 	// Use this for initialization
 	void Start () {
 
@@ -57,11 +58,10 @@ public class CarFlash : MonoBehaviour
 	}
 
 
-	void FixedUpdate()
+	void Update()
 	{
-		// Q starts a timed flash; a second press while one is running starts another overlapping
-		// one.
-		if (Input.GetKeyDown (KeyCode.Q)) {
+		// Q starts a timed flash; a press while one is running is ignored.
+		if (Input.GetKeyDown (KeyCode.Q) && !flashing) {
                 StartCoroutine (Timer ());
             
         }
@@ -85,11 +85,13 @@ public class CarFlash : MonoBehaviour
 				meshRendComp.enabled = meshState;
 			}
 		}
+		flashing = false;
 	}
 
 	private IEnumerator Timer() {
 
 		blink = true;
+		flashing = true;
 		StartCoroutine (Flashing (lenght, intervals));
 
 		yield return new WaitForSeconds (lenght);
@@ -117,7 +119,7 @@ public class CarMistakeAnim : MonoBehaviour {
 
 	}
 
-	void FixedUpdate () {
+	void Update () {
 
 		// Space tilts the bus to -4 degrees and Q tilts it back; isRotating blocks a new tilt
 		// while one is running.

@@ -14,6 +14,10 @@ namespace SolviTro.Save
     {
         private float savewhen;
         private string prefix = string.Empty;
+        /// <summary>
+        /// The saved state: what LoadXML read, and what SaveXML writes.
+        /// </summary>
+        private SaveManager saveinfo = new SaveManager();
         
         void Start()
         {
@@ -74,18 +78,18 @@ namespace SolviTro.Save
             // gets its own save file.
             string file = path + "/" + prefix + "BriveTra.gd";
             XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
-            SaveManager saveinfo = new SaveManager();
+
+            // Written to a temporary file first, so a failed write leaves the old save in place.
+            using (FileStream stream = new FileStream(file + ".tmp", FileMode.Create))
+            {
+                serialize.Serialize(stream, saveinfo);
+            }
 
             if (File.Exists(Application.persistentDataPath + "/" + prefix + "BriveTra.gd"))
             {
-                // Removing the old file first means a failed write leaves no save file behind.
                 File.Delete(Application.persistentDataPath + "/" + prefix + "BriveTra.gd");
             }
-
-            // Written from a freshly built SaveManager, so no game state is carried into the file.
-            FileStream stream = new FileStream(file, FileMode.Create);
-            serialize.Serialize(stream, saveinfo);
-            stream.Close();
+            File.Move(file + ".tmp", file);
             saveinfo.Save();
         }
 
@@ -96,15 +100,15 @@ namespace SolviTro.Save
                 var path = Application.persistentDataPath;
                 string file = path + "/" + prefix + "BriveTra.gd";
                 XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
-                FileStream stream = new FileStream(file, FileMode.Open);
+                using FileStream stream = new FileStream(file, FileMode.Open);
                 XmlReaderSettings settings = new XmlReaderSettings();
                 // DTD handling is turned off and no resolver is set, so the save file cannot pull
                 // in external entities.
                 settings.DtdProcessing = DtdProcessing.Prohibit;
                 settings.XmlResolver = null;
-                // The loaded object goes into a local and is dropped, so loading changes no state.
-                SaveManager saveinfo = serialize.Deserialize(XmlReader.Create(stream, settings)) as SaveManager;
-                stream.Close();
+                using XmlReader reader = XmlReader.Create(stream, settings);
+                // The loaded state replaces the kept one; a file that fails to read leaves it as it was.
+                saveinfo = serialize.Deserialize(reader) as SaveManager;
                 saveinfo.Load();
             }
         }
@@ -114,16 +118,15 @@ namespace SolviTro.Save
 namespace SolviTro.Save
 {
     [System.Serializable]
-    public class SaveManager : MonoBehaviour
+    public class SaveManager
     {
         public int score;
 
         public void Save()
         {
             HighScore hs = new HighScore();
-            hs.highscore = 0;
+            hs.highscore = score;
 
-            // Always writes a high score of zero, overwriting any earlier file.
             File.WriteAllText(Application.persistentDataPath + "/highScore.dat", JsonUtility.ToJson(hs));
         }
 

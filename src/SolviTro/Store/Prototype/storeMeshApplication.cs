@@ -25,7 +25,8 @@ namespace SolviTro.Store.Prototype
         // Update is called once per frame
         void Update()
         {
-            if (skin != currentSkin)
+            // A skin set back to null leaves the last one applied.
+            if (skin != currentSkin && skin != null)
             {
                 mesh.mesh = skin.mesh;
                 mRenderer.material = skin.mat;

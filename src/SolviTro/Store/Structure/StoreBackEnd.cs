@@ -116,8 +116,12 @@ namespace SolviTro.Store.Structure
         /// <returns>The array of strings contained in the shelf</returns>
         public String[] getShelfItems()
         {
-            // storePath is only created inside getItem, so this needs an earlier getDisplay,
-            // enterShelf, purchase or makeActive call. Otherwise storePath is still null here.
+            // Before any other call the path starts at the main shelf, as getItem starts it.
+            if (storePath == null)
+            {
+                storePath = new Stack<Shelf>();
+                storePath.Push(mainShelf);
+            }
             return storePath.Peek().contentList();
         }
 
@@ -232,14 +236,14 @@ namespace SolviTro.Store.Structure
         /// the inventory
         /// </summary>
         /// <param name="name">Name of the skin</param>
-        /// <returns>True if able to purchase</returns>
+        /// <returns>True if able to purchase; false for an item already bought</returns>
         public bool purchase(String name)
         {
             InventoryNode node = getNode(name);
             Item itemClass = getItem(name);
             // A cost equal to Money is allowed: with Money 100 and Cost 100 the item is bought and
             // 0 remains.
-            if (itemClass.Cost > (inventory.Money))
+            if (node.bought || itemClass.Cost > (inventory.Money))
             {
                 return false;
             }
