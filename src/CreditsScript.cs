@@ -52,7 +52,7 @@ public class CreditsScript : MonoBehaviour
         FileInfo fi = new FileInfo(dir);
         // The relative path resolves against the working directory; OpenText throws if the file
         // does not exist.
-        var sr = fi.OpenText();
+        using var sr = fi.OpenText();
 
         // Keep record of the latest prefab in the scene
         int idx = 1;

@@ -3,6 +3,8 @@ using BusGame.Host;
 using SolviTro;
 using SolviTro.Environment;
 using SolviTro.Player;
+using SolviTro.UI;
+using SolviTro.UI.CameraControl;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +40,27 @@ namespace BusGame.Tests
             Assert.Equal(2, Game.Lane);
             game.Touch("RightZone", true); game.Wait(0.3f); game.Touch("RightZone", false);
             Assert.Equal(3, Game.Lane);
+        }
+
+        [Fact]
+        public void ASecondCameraOrGameOverScreenTakesOverAndACameraWithoutTheIntroKeepsItsOwnStart()
+        {
+            using var play = new Play().Start();
+            GameObject old = Play.Find("Main Camera");
+            var settings = old.GetComponent<CameraMovement>();
+            settings.runInterpolation = settings.useDefaultCameraPos = false;
+            var camera = (GameObject)Object.Instantiate(old, new Vector3(0, 9, -12), Quaternion.identity);
+            play.Game.Wait(0.1f);
+            Assert.True(old == null);
+            Assert.Same(camera.GetComponent<CameraMovement>(), CameraMovement.Instance);
+            Assert.Equal(new Vector3(0, 9, -12), camera.transform.position);
+
+            GameObject over = GUIManager.Instance.gameObject.GetComponentsInChildren<GameOverMenuHandler>(true)[0].gameObject;
+            over.SetActive(true);
+            var screen = (GameObject)Object.Instantiate(over);
+            play.Game.Wait(0.02f);
+            Assert.True(over == null);
+            Assert.Same(screen.GetComponent<GameOverMenuHandler>(), GameOverMenuHandler.Instance);
         }
 
         [Fact]

@@ -85,6 +85,16 @@ namespace BusGame.Tests
             Assert.NotNull(Play.Find("Keeper"));
             Assert.Null(Play.Find("Keeper2"));
 
+            // Read before its Awake, as another script's Awake may do, it is kept all the same.
+            Object.Destroy(first.gameObject);
+            play.Game.Wait(0.02f);
+            var early = Engine.Build(() => new GameObject("EarlyKeeper").AddComponent<Keeper>());
+            Assert.Same(early, Keeper.Instance);
+            early.gameObject.SetActive(false);
+            early.gameObject.SetActive(true);
+            play.Game.Load("Credits");
+            Assert.NotNull(Play.Find("EarlyKeeper"));
+
             var older = new GameObject("Humble").AddComponent<Humble>();
             play.Game.Wait(0.1f);
             var newer = new GameObject("Humble2").AddComponent<Humble>();

@@ -20,17 +20,22 @@ namespace BusGame.Tests
             play.Game.Release("Right");
 
             Assert.True(play.Until(() => Shown("PedestrianUI"), 30), play.Show());
+            Assert.True(play.Until(() => UnityEngine.Time.timeScale == 0, 2));
             play.Game.Press("Action");
             Assert.True(play.Until(() => !Shown("PedestrianUI"), 2));
             play.Game.Release("Action");
 
-            Assert.True(play.Until(() => Shown("StopUI"), 30), play.Show());
+            // The frame counter skips the frames of stopped time.
+            string fps = "";
+            Assert.True(play.Until(() => (fps += Play.Text("FrameCounter")) != null && Shown("StopUI"), 30), play.Show());
+            Assert.DoesNotContain("NaN", fps);
             play.Game.Click("Purple");
             Assert.True(play.Until(() => !Shown("StopUI"), 2));
             Assert.True(play.Until(() => Play.Find("TutorialCanvas") == null, 10));
             Assert.Equal(GameManager.GameStatus.GameInProgress, play.Status);
             Assert.Equal(1, UnityEngine.Time.timeScale);
             Assert.Empty(UnityEngine.Engine.Errors);
+
 
             play.BackToMenu();
             play.Start();

@@ -221,9 +221,9 @@ namespace SolviTro.Player
                     nextVal = magSqr;
                     current = busStop;
                     ClosestBusStopTransform = busStop.transform;
-                    // left is true when the stop lies at positive x from the bus; upcomingStop
+                    // left is true when the stop lies at negative x from the bus; upcomingStop
                     // reports the inverse as onRight.
-                    left = dist.x > 0f;
+                    left = dist.x < 0f;
                 }
 
                 if (magSqr < val)

@@ -164,6 +164,14 @@ namespace SolviTro.UI
             SetArrayToActiveState(false, new GameObject[] { mainMenuCanvas, PauseCanvas, HUDCanvas, GameOverCanvas });
         }
 
+        /// <summary>
+        /// A replaced manager stops listening, so "UnPause" no longer reaches its canvases.
+        /// </summary>
+        private void OnDestroy()
+        {
+            EventSystemManager.StopListening("UnPause", OnGameUnPause);
+        }
+
         #region "HelperFunctions"
         /// <summary>
         /// given an array set the active state of each gameObject

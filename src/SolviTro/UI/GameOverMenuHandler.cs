@@ -39,7 +39,7 @@ namespace SolviTro.UI
             {
                 Debug.LogWarning("GameOverMenuHandler is already in play. Deleting old, instantiating new!", this.gameObject);
                 GameObject.Destroy(Instance.gameObject);
-                _instance = null;
+                _instance = this;
             }
             else
             {
@@ -97,8 +97,11 @@ namespace SolviTro.UI
         /// </summary>
         private void InitializeListeners()
         {
+            // Runs on every enable, so the listeners of the last one are taken off first.
+            mainMenuButton.onClick.RemoveAllListeners();
             mainMenuButton.onClick.AddListener(delegate { MainMenuButton(); });
 
+            restartButton.onClick.RemoveAllListeners();
             restartButton.onClick.AddListener(delegate { RestartButton(); });
         }
     }

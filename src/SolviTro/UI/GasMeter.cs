@@ -58,6 +58,9 @@ namespace SolviTro.UI
                 yield return null;
 
             }
+            // The last frame ends short of the target, so it is set here.
+            gasMeterAmount = gasAmount;
+            gasMeterContent.fillAmount = gasMeterAmount;
         }
 
         /// <summary>

@@ -209,13 +209,13 @@ namespace SolviTro.UI
             //set corresponding left or right image active
             if (upcoming.onRight)
             {
-                LeftImage.SetActive(true);
-                RightImage.SetActive(false);
+                RightImage.SetActive(true);
+                LeftImage.SetActive(false);
             }
             else
             {
-                RightImage.SetActive(true);
-                LeftImage.SetActive(false);
+                LeftImage.SetActive(true);
+                RightImage.SetActive(false);
             }
         }
 

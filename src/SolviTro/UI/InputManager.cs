@@ -33,6 +33,7 @@ namespace SolviTro.UI
 
         private Vector2 startPos;
         private bool IsBeingPressed;
+        private IEnumerator actionPress;
 
         public void Awake()
         {
@@ -505,9 +506,9 @@ namespace SolviTro.UI
         private void AutoReturnPress(Touch touch, bool status)
         {
             if (status)
-                StartCoroutine(ReturnActionPress(touch));
-            else
-                StopCoroutine(ReturnActionPress(touch));
+                StartCoroutine(actionPress = ReturnActionPress(touch));
+            else if (actionPress != null)
+                StopCoroutine(actionPress);
         }
 
         #endregion "Coroutines Start"

@@ -49,12 +49,15 @@ namespace SolviTro.UI
             // OnEnable runs on every show. The guard in InitializeListeners keeps the buttons from
             // collecting duplicate handlers.
             InitializeListeners();
+            // While this menu is up, the pause button also resumes.
+            pauseButton.onClick.AddListener(ResumeButton);
             AkSoundEngine.PostTrigger(AudioConstants.Triggers.BusStop, Bus.Instance.gameObject);
         }
         protected virtual void OnDisable()
         {
             // UnPause is posted on this object, not on the player that received Pause.
             AkSoundEngine.PostEvent("UnPause", gameObject);
+            pauseButton.onClick.RemoveListener(ResumeButton);
         }
         #endregion Enable Disable
 
@@ -84,8 +87,6 @@ namespace SolviTro.UI
             resumeButton.onClick.AddListener(() => { ResumeButton(); });
             mainMenuButton.onClick.AddListener(() => { MainMenuButton(); });
             restartButton.onClick.AddListener(() => { RestartButton(); });
-            // While this menu is up, the pause button also resumes.
-            pauseButton.onClick.AddListener(ResumeButton);
 
             listenersInitialized = true;
         }

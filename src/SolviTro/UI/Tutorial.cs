@@ -90,7 +90,7 @@ namespace SolviTro.UI
             StartCoroutine(TimeStart());
 
             // The passenger spawns 70 units down the road in the chosen lane.
-            firstPedestrian = Instantiate(Resources.Load(passPath), new Vector3(spawnXLocation, 0, 70), new Quaternion(0, 0, 0, 0)) as GameObject;
+            firstPedestrian = Instantiate(Resources.Load(passPath), new Vector3(spawnXLocation, 0, 70), Quaternion.identity) as GameObject;
             while (!passTutorial)
             {
 
@@ -127,7 +127,7 @@ namespace SolviTro.UI
 
             // The stop spawns at z = 90, 20 units past the passenger, and is turned 90 degrees
             // about the vertical axis.
-            firstStop = Instantiate(Resources.Load(stopPath), new Vector3(spawnXLocation, 0, 90), new Quaternion(0, 0, 0, 0)) as GameObject;
+            firstStop = Instantiate(Resources.Load(stopPath), new Vector3(spawnXLocation, 0, 90), Quaternion.identity) as GameObject;
             firstStop.transform.Rotate(Vector3.up, 90);
             while (!stopTutorial)
             {

@@ -87,6 +87,9 @@ namespace SolviTro.UI
 
                 yield return null;
             }
+            // The last frame ends short of the target, so it is set here.
+            im.color = new Color(inMaterial.color.r, inMaterial.color.g, inMaterial.color.b, fOpacity);
+            im.transform.position = newPos;
         }
     }
 }

@@ -41,7 +41,7 @@ namespace SolviTro.Tools.Effects
             GameObject passenger = null;
             Vector3 dropOffPos = new Vector3(bus.transform.position.x + cannonXOffset , bus.transform.position.y + canonYOffset,
                bus.transform.position.z + cannonZOffset);
-            Quaternion dropOffRot = new Quaternion(0, 0, 0, 0);
+            Quaternion dropOffRot = Quaternion.identity;
             string path;
             switch (passengerType)
             {

@@ -60,9 +60,11 @@ void Start () {
        if (!(bool)targetBlackScreen) {
             Debug.LogWarning("There appears to be no black screen attached to this script, Removing Fade Script");
             Destroy(gameObject.GetComponent<FadeScript>());
+            return;
         } else if (!(bool)targetBlackScreen.GetComponent<RectTransform>()) {
             Debug.LogWarning("'Target Black Screen' is not connected to a proper canvas object, removing Fade Script");
             Destroy(GetComponent<FadeScript>());
+            return;
         } else if (!(bool)targetBlackScreen.GetComponent<Image>()) {
             Debug.LogWarning("'Target Black Screen' does not have an attached image component, creating one");
             targetBlackScreen.AddComponent<Image>();

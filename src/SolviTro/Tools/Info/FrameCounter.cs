@@ -77,10 +77,10 @@ namespace SolviTro.Tools.Info
         private float timeLeft;
         
         /// <summary>
-        /// Starts at 100, so any lower reading becomes the low. After each report it restarts at
-        /// the current fps.
+        /// Starts above any reading, so the first one becomes the low. After each report it
+        /// restarts at the current fps.
         /// </summary>
-        private float fpsLow = 100f;
+        private float fpsLow = float.MaxValue;
         private float[] fpsLog;
         private float[] msLog;
         private int fpsLogCounter;
@@ -260,6 +260,9 @@ namespace SolviTro.Tools.Info
         /// </summary>
         void Update()
         {
+            // A frame with no time passing, as while paused, gives no rate.
+            if (Time.deltaTime == 0)
+                return;
 
             timeLeft -= Time.deltaTime; 
             // fps is the mean of per-frame rates scaled by timeScale. Frames of 0.02 s and 0.01 s

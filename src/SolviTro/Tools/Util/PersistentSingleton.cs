@@ -35,7 +35,8 @@ namespace SolviTro.Tools.Util
 
         protected virtual void Awake()
         {
-            if (_instance == null)
+            // Instance may already hold this one, when it was read before this Awake.
+            if (_instance == null || _instance == this)
             {
                 _instance = this as T;
                 // Only the registered instance is kept across scene loads.

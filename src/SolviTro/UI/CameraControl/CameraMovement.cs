@@ -54,12 +54,13 @@ namespace SolviTro.UI.CameraControl
 
         private void Awake()
         {
-            // When a second camera wakes, the earlier camera's whole object is destroyed.
+            // When a second camera wakes, the earlier camera's whole object is destroyed and the
+            // new one takes its place.
             if (_instance != null)
             {
                 Debug.LogWarning("There is already a camera in play. Deleting old, instantiating new");
                 Destroy(CameraMovement.Instance.gameObject);
-                CameraMovement._instance = null;
+                CameraMovement._instance = this;
             }
             else
             {
@@ -142,6 +143,8 @@ namespace SolviTro.UI.CameraControl
             }
 
             transform.position = startOffset;
+            // The start position is the base the modifier offsets are added to from now on.
+            currentPosition = startOffset;
 
             if (useDefaultCameraRot)
             {
