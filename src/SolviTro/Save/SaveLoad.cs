@@ -84,12 +84,7 @@ namespace SolviTro.Save
             {
                 serialize.Serialize(stream, saveinfo);
             }
-
-            if (File.Exists(Application.persistentDataPath + "/" + prefix + "BriveTra.gd"))
-            {
-                File.Delete(Application.persistentDataPath + "/" + prefix + "BriveTra.gd");
-            }
-            File.Move(file + ".tmp", file);
+            File.Move(file + ".tmp", file, true);
             saveinfo.Save();
         }
 

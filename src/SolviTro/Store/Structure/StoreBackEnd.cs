@@ -116,13 +116,7 @@ namespace SolviTro.Store.Structure
         /// <returns>The array of strings contained in the shelf</returns>
         public String[] getShelfItems()
         {
-            // Before any other call the path starts at the main shelf, as getItem starts it.
-            if (storePath == null)
-            {
-                storePath = new Stack<Shelf>();
-                storePath.Push(mainShelf);
-            }
-            return storePath.Peek().contentList();
+            return currentShelf().contentList();
         }
 
         /// <summary>
@@ -200,6 +194,14 @@ namespace SolviTro.Store.Structure
         /// <returns>An Item or a null if the item does not exist.</returns>
         private Item getItem(String name)
         {
+            return currentShelf().getItem(name);
+        }
+
+        /// <summary>
+        /// The shelf on show. Before any other call the path starts at the main shelf.
+        /// </summary>
+        private Shelf currentShelf()
+        {
             if (storePath == null)
             {
                 storePath = new Stack<Shelf>();
@@ -210,7 +212,7 @@ namespace SolviTro.Store.Structure
                 storePath.Push(mainShelf);
             }
 
-            return storePath.Peek().getItem(name);
+            return storePath.Peek();
         }
 
         /// <summary>
