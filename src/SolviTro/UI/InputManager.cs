@@ -197,6 +197,16 @@ namespace SolviTro.UI
                     //set out starting position
                     case TouchPhase.Began:
                         startPos = touch.position;
+                        //Pull Out Button on Pressure or not, while the touch is still held
+                        if (touch.pressure >= 0.75)
+                        {
+                            ActionButtonDown();
+                            AutoReturnPress(touch, true);
+                        }
+                        else
+                        {
+                            AutoReturnPress(touch, false);
+                        }
                         break;
                     //find our distance to call appropriate functions
                     case TouchPhase.Ended:
@@ -218,17 +228,6 @@ namespace SolviTro.UI
                             {
                                 Left();
                             }
-                        }
-
-                        //Pull Out Button on Pressure or not
-                        if (touch.pressure >= 0.75)
-                        {
-                            ActionButtonDown();
-                            AutoReturnPress(touch, true);
-                        }
-                        else
-                        {
-                            AutoReturnPress(touch, false);
                         }
 
                         break;
@@ -357,7 +356,7 @@ namespace SolviTro.UI
 
         #region "Button Down"
         /// <summary>
-        /// Called from Swipe on a firm release. It does nothing here unless overridden.
+        /// Called from Swipe when a firm touch begins. It does nothing here unless overridden.
         /// </summary>
         public virtual void ActionButtonDown()
         {
@@ -494,6 +493,9 @@ namespace SolviTro.UI
             {
                 ActionButtonPressed();
                 yield return new WaitForEndOfFrame();
+                // The touch passed in is a copy, so the phase is read from the live touch; none left
+                // means it has ended.
+                touch = Input.touchCount > 0 ? Input.touches[0] : new Touch { phase = TouchPhase.Ended };
             }
         }
         #endregion "Coroutines"

@@ -16,6 +16,11 @@ namespace SolviTro.UI
         public GameObject stopUI;
         public GameObject firstPedestrian;
         public GameObject firstStop;
+        /// <summary>
+        /// The running slowdown, stopped when time starts again so it cannot set the scale to 0
+        /// after the ramp back up.
+        /// </summary>
+        private IEnumerator timeStop;
 
         // Use this for initialization
         void Start()
@@ -43,7 +48,7 @@ namespace SolviTro.UI
 
             // The slowdown runs alongside the movement step, so the player can still steer while
             // time eases down.
-            StartCoroutine(TimeStop());
+            StartCoroutine(timeStop = TimeStop());
 
             Player.PlayerCon.Instance.canMove = true;
 
@@ -87,6 +92,7 @@ namespace SolviTro.UI
 
             movementUI.SetActive(false);
             Player.PlayerCon.Instance.canMove = false;
+            StopCoroutine(timeStop);
             StartCoroutine(TimeStart());
 
             // The passenger spawns 70 units down the road in the chosen lane.
@@ -99,7 +105,7 @@ namespace SolviTro.UI
                 // The step triggers once the bus is within 6 units of the passenger.
                 if ((firstPedestrian.transform.position - GameObject.Find("Bus").transform.position).magnitude < 6)
                 {
-                    StartCoroutine(TimeStop());
+                    StartCoroutine(timeStop = TimeStop());
                     transform.position = new Vector3(bus.transform.position.x, bus.transform.position.y + 3.23f, bus.transform.position.z + 2.0f);
 
 
@@ -112,6 +118,7 @@ namespace SolviTro.UI
 
                         if (Input.GetButton("Action"))
                         {
+                            StopCoroutine(timeStop);
                             StartCoroutine(TimeStart());
                             passTutorial = true;
                         }
@@ -134,7 +141,7 @@ namespace SolviTro.UI
                 yield return new WaitForEndOfFrame();
                 if ((firstStop.transform.position - GameObject.Find("Bus").transform.position).magnitude < 6)
                 {
-                    StartCoroutine(TimeStop());
+                    StartCoroutine(timeStop = TimeStop());
                     Destroy(firstPedestrian);
                     transform.position = new Vector3(bus.transform.position.x, bus.transform.position.y + 3.23f, bus.transform.position.z + 2.0f);
 
@@ -159,6 +166,7 @@ namespace SolviTro.UI
                     }
                     bus.PassengerDropOff -= e;
                     stopUI.SetActive(false);
+                    StopCoroutine(timeStop);
                     StartCoroutine(TimeStart());
                 }
             }

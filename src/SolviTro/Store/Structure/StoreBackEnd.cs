@@ -116,7 +116,13 @@ namespace SolviTro.Store.Structure
         /// <returns>The array of strings contained in the shelf</returns>
         public String[] getShelfItems()
         {
-            return currentShelf().contentList();
+            // Before any other call the path starts at the main shelf, as getItem starts it.
+            if (storePath == null)
+            {
+                storePath = new Stack<Shelf>();
+                storePath.Push(mainShelf);
+            }
+            return storePath.Peek().contentList();
         }
 
         /// <summary>
@@ -194,14 +200,6 @@ namespace SolviTro.Store.Structure
         /// <returns>An Item or a null if the item does not exist.</returns>
         private Item getItem(String name)
         {
-            return currentShelf().getItem(name);
-        }
-
-        /// <summary>
-        /// The shelf on show. Before any other call the path starts at the main shelf.
-        /// </summary>
-        private Shelf currentShelf()
-        {
             if (storePath == null)
             {
                 storePath = new Stack<Shelf>();
@@ -212,7 +210,7 @@ namespace SolviTro.Store.Structure
                 storePath.Push(mainShelf);
             }
 
-            return storePath.Peek();
+            return storePath.Peek().getItem(name);
         }
 
         /// <summary>
