@@ -39,15 +39,13 @@ public class CurvedParallax : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // tmpAng is worked out here but never read afterwards.
-        float tmpAng = 57.29578f * Mathf.Asin(objWidth / 2f / width);
     }
 
     public void UpdateRotation()
     {
         // NextVec moves the object onto the arc when it is past flatZ, so the first call here also
         // snaps the position.
-        float ang = Mathf.Acos(NextVec().z / NextVec().magnitude) * 57.29578f;
+        float ang = Mathf.Acos(NextVec().z / NextVec().magnitude) * Mathf.Rad2Deg;
 
         if (transform.position.z < flatZ)
         {

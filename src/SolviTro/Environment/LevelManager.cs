@@ -44,7 +44,7 @@ namespace SolviTro.Environment {
         private PlayerManager playerManagerInstance;
         private GameObject playerPrefab;
         private BoundGrid boundGrid;
-        private bool rnning;
+        private bool running;
         [SerializeField] private ScoreConstants scoreConstants;
         [SerializeField] private Inventory playerInventory;
         [Range(300,2048)] public float curveRadius = 400f;//radius (horizontal balance)
@@ -305,7 +305,7 @@ namespace SolviTro.Environment {
 			if (GameObject.FindWithTag ("Player") == null) {
 				// Only spawns a player when none tagged Player exists, so playerPrefab may stay
 				// null.
-				playerPrefab = Instantiate (playerObj, playerStartPos.position, playerObj.transform.rotation) as GameObject;
+				playerPrefab = Instantiate (playerObj, playerStartPos.position, playerObj.transform.rotation);
 			}
 		}
 
@@ -334,7 +334,7 @@ namespace SolviTro.Environment {
         /// acceleration times the fixed timestep.
         /// </summary>
         void setSpeed () {
-            if ((speed <= maxSpeed))
+            if (speed <= maxSpeed)
             {
                 speed += acceleration * Time.deltaTime;
             }
@@ -348,7 +348,7 @@ namespace SolviTro.Environment {
         /// Calls GameOver at most once, because it first requires the game to be in progress.
         /// </summary>
         void checkHealth () {
-            if ((scoreInfo().healthPercent <= 0f) )
+            if (scoreInfo().healthPercent <= 0f)
             {
                 if (GameManager.Instance.Status == GameManager.GameStatus.GameInProgress)
                 {
@@ -358,11 +358,11 @@ namespace SolviTro.Environment {
 
             if (GameManager.Instance.Status == GameManager.GameStatus.GameInProgress)
             {
-                rnning = true;
+                running = true;
             }
             else
             {
-                rnning = false;
+                running = false;
             }
         }
 

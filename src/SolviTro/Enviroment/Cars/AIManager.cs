@@ -89,9 +89,9 @@ namespace SolviTro.Enviroment.Cars
         void Awake()
         {
             //Find the AI Manager in the scene
-            AIManager var = GameObject.FindObjectOfType<AIManager>();
+            AIManager firstManager = GameObject.FindObjectOfType<AIManager>();
             //Setup for singlton and asserting one instance of AI Manager
-            if (var == this)
+            if (firstManager == this)
                 instance = this;
             else
                 enabled = false;
@@ -146,15 +146,13 @@ namespace SolviTro.Enviroment.Cars
 
                 // Grabbing the car to spawn in
                 GameObject carObj = multiPool.GetPooledGameObj();
-                //normalizedValue is the normalization of the float 0-15.99.
-                int normalizedValue;
                 // Truncating a float up to 15.999 gives an index from 0 to 15, each roughly
                 // equally likely.
-                normalizedValue = (int)UnityEngine.Random.Range(0f, 15.999f);
+                int colorIndex = (int)UnityEngine.Random.Range(0f, 15.999f);
 
                 // Accessing .material creates a per-car material instance, so recolouring one car
                 // does not change the others.
-                carObj.GetComponent<Renderer>().material.mainTexture = carTexColors[normalizedValue];
+                carObj.GetComponent<Renderer>().material.mainTexture = carTexColors[colorIndex];
 
                 carObj.SetActive(true);
                 // Each spawn adds a new AiParallax. It removes itself once the car reaches the

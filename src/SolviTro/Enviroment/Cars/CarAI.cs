@@ -367,7 +367,7 @@ namespace SolviTro.Enviroment.Cars
                 foreach (GameObject i in carsInQuadrant)
                 {
                     CarAI AI = i.GetComponent<CarAI>();
-                    if (AI.CurrentState != CarState.Slow && AI.CurrentState != CarState.Slow)
+                    if (AI.CurrentState != CarState.Slow)
                     {
                         AI.PushState(CarState.Slow);
                     }
@@ -414,24 +414,24 @@ namespace SolviTro.Enviroment.Cars
             // Draws 0 to 7. 0-2 gives Slow (3/8), 3-5 gives LaneSwitching (3/8), 7 gives Fast
             // (1/8), and 6 stays Normal (1/8).
             int val = UnityEngine.Random.Range(0, 8);
-            CarState arr = CarState.Normal;
+            CarState state = CarState.Normal;
 
             // slow
             if (val < 3)
             {
-                arr = CarState.Slow;
+                state = CarState.Slow;
             }
             // Lane switching
             else if (val < 6)
             {
-                arr = CarState.LaneSwitching;
+                state = CarState.LaneSwitching;
             }
             // Fast
             else if (val == 7)
             {
-                arr = CarState.Fast;
+                state = CarState.Fast;
             }
-            return arr;
+            return state;
         }
 
         private void NormalState()
@@ -758,9 +758,9 @@ namespace SolviTro.Enviroment.Cars
             }
             else if (radarSweep)
             {
-                var rawr = radar.Sweep(5, Radar.Side.Back, true);
+                var carsBehind = radar.Sweep(5, Radar.Side.Back, true);
 
-                foreach (var i in rawr)
+                foreach (var i in carsBehind)
                 {
                     Debug.Log(i.name);
                 }

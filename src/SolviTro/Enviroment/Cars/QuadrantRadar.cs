@@ -38,7 +38,7 @@ namespace SolviTro.Enviroment.Cars
             base.Awake();
             // Fixed at Awake, so changing numberOfQuadrants later leaves angle and quadrantNumbers
             // sized for the old value.
-            angle = 360f / (float)numberOfQuadrants;
+            angle = 360f / numberOfQuadrants;
             debugQuadrantColor = Color.magenta;
             InitQuadrantArray(out quadrantNumbers);
         }
@@ -80,7 +80,7 @@ namespace SolviTro.Enviroment.Cars
                 {
                     // Truncating angle / sector width gives the sector, e.g. 100 degrees with 4
                     // quadrants (90 each) gives 1.
-                    int Qnum = (int)((float)a.second / angle);
+                    int Qnum = (int)(a.second / angle);
                     if (a.first == Side.Left)
                     {
                         // A Left hit at exactly 180 degrees with an even count would run one past

@@ -111,7 +111,7 @@ namespace SolviTro.Environment.BusStops
         {
             //Here were getting a value between zero and 1 of what percentage the bus is full.
             //So if we have ten passengers to there values to be 0.5f.
-            float percFilled = (float)bus.passengerCount() / (float)maxPassengers;
+            float percFilled = (float)bus.passengerCount() / maxPassengers;
 
             //So we check to see if it's over 50% full.
             if (percFilled > 0.5f)
@@ -252,9 +252,9 @@ namespace SolviTro.Environment.BusStops
         {
             //We get a random number between zero and one and use that for a random spawn location around the bus.
             //So the buses can be spawned on either side.
-            int randomPipeSpawn = Mathf.RoundToInt(UnityEngine.Random.Range(0, 2));
+            int randomStopSpawn = UnityEngine.Random.Range(0, 2);
             //We initalize the position to one of the two spawn locations around the bus. 
-            Vector3 position = busStopSpawnLocations[randomPipeSpawn].position;
+            Vector3 position = busStopSpawnLocations[randomStopSpawn].position;
             //Call the virtual spawning function and store the and instantaite the game object with busStop.
             GameObject busStop = Spawn(position);
 
@@ -279,10 +279,10 @@ namespace SolviTro.Environment.BusStops
             busStop.transform.position = position;
             // This overrides the yaw that Spawn set, so the spawn transform's rotation is what the
             // stop ends up with.
-            busStop.transform.rotation = busStopSpawnLocations[randomPipeSpawn].rotation;
+            busStop.transform.rotation = busStopSpawnLocations[randomStopSpawn].rotation;
             if (debug)
             {
-                busStopDebug(randomPipeSpawn, busStop, position);
+                busStopDebug(randomStopSpawn, busStop, position);
             }
             //To keep track of the bus stops that have been instaniated we add them to a list.
             stopList.Add(busStop);
@@ -410,7 +410,7 @@ namespace SolviTro.Environment.BusStops
 
         private void busStopDebug(int busStopLocation, GameObject currBusStop, Vector3 spawnlocation)
         {
-            // Quick debug script that prints both the left and right pipe with their spawn location and the object.
+            // Quick debug script that prints both the left and right stop with their spawn location and the object.
             if (busStopLocation == 0)
             {
                 Debug.Log("Left Bus Stop Location: " + spawnlocation + ", Object: " + currBusStop);

@@ -200,8 +200,7 @@ namespace SolviTro.Environment.Pedestrians {
                 lastSpawnTransform = null;
                 PassengerSpawn (transform.position + MathHelper.Random3dVec (minGap, maxGap));
             } else if (transform.InverseTransformPoint (lastSpawnTransform.position).z < -nextSpawnDistance) {
-                Vector3 spawnPos = transform.position;
-                PassengerSpawn (spawnPos);
+                PassengerSpawn (transform.position);
             }
         }
 

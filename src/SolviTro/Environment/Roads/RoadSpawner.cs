@@ -32,7 +32,7 @@ namespace SolviTro.Environment.Roads {
             onlywhenGameInProgress = false;
             // Places the spawner at the far end of the initial run: with poolSize 5, (5 - 1) * 20
             // - 4 = 76.
-            transform.position = new Vector3 (0, 0, ((float) GetComponent<MutiplePooling> ().poolSize - 1) *((float) roadLength) - zOfst);
+            transform.position = new Vector3 (0, 0, (GetComponent<MutiplePooling> ().poolSize - 1) * roadLength - zOfst);
             // Number of pool entries per area; an area's range starts at the sum of the earlier
             // counts. For curArea 3, min = 1 + 3 + 2 = 6 and max = 6 + 3 = 9.
             areas = new int[] { 1, 3, 2, 3, 2 };
