@@ -13,7 +13,7 @@ public class PlayerManager : MonoBehaviour
     public int endTile = 8;
     [HideInInspector]
     public int currentTile = 1;
-    private int tlLen = 24;
+    private int tileLength = 24;
 
     //Singleton
     public static PlayerManager Instance;
@@ -28,8 +28,8 @@ public class PlayerManager : MonoBehaviour
     void Update()
     {
         transform.position += Vector3.forward * Time.deltaTime * speed;
-        // Tiles are tlLen (24) units long and numbered from 1, e.g. z = 50 gives 50/24 + 1 = 3.
-        currentTile = (int) transform.position.z/tlLen + 1;
+        // Tiles are tileLength (24) units long and numbered from 1, e.g. z = 50 gives 50/24 + 1 = 3.
+        currentTile = (int) transform.position.z/tileLength + 1;
         if (this.currentTile >= endTile)
         {
             ResetVehicle();

@@ -46,7 +46,7 @@ public class SimplePlayerController : MonoBehaviour {
 	}
 
 	void moveForward(){
-		this.transform.Translate(0, 0, (forwardSpeed));
+		this.transform.Translate(0, 0, forwardSpeed);
 	}
 
 	void playerMovement(){

@@ -205,8 +205,8 @@ namespace SolviTro.Player
             inRange = false;
             // Both best distances start at 100000 squared units, so a stop more than about 316
             // units away is never chosen.
-            float val = 100000;
-            float nextVal = 100000;
+            float closestSqrDistance = 100000;
+            float nextSqrDistance = 100000;
             nextBusStopType = PassengerType.NONE;
             foreach (var busStop in upcomingBusStops)
             {
@@ -216,9 +216,9 @@ namespace SolviTro.Player
                 // A stop counts as upcoming until it is DropOffLength behind, so with the default
                 // 6 a stop at z = -5 relative to the bus still counts.
                 if (dist.z > -DropOffLength &&
-                    magSqr < nextVal)
+                    magSqr < nextSqrDistance)
                 {
-                    nextVal = magSqr;
+                    nextSqrDistance = magSqr;
                     current = busStop;
                     ClosestBusStopTransform = busStop.transform;
                     // left is true when the stop lies at negative x from the bus; upcomingStop
@@ -226,9 +226,9 @@ namespace SolviTro.Player
                     left = dist.x < 0f;
                 }
 
-                if (magSqr < val)
+                if (magSqr < closestSqrDistance)
                 {
-                    val = magSqr;
+                    closestSqrDistance = magSqr;
 
                     // In range means within RoadWidth sideways and DropOffLength along the road,
                     // so 2.1 by 6 units with the defaults, tested only against the closest stop
@@ -332,15 +332,15 @@ namespace SolviTro.Player
             GameObject current = null;
             // 9 is a squared distance, so only pedestrians within 3 units of the bus centre can be
             // picked up.
-            float val = 9;
+            float closestSqrDistance = 9;
 
             // Find closest Pedestrian
             foreach (GameObject ped in LevelManager.Instance.getPedestrians())
             {
                 var sqrMagnitude = (ped.transform.position - transform.position).sqrMagnitude;
-                if (sqrMagnitude < val)
+                if (sqrMagnitude < closestSqrDistance)
                 {
-                    val = sqrMagnitude;
+                    closestSqrDistance = sqrMagnitude;
                     current = ped;
                 }
             }

@@ -140,12 +140,10 @@ namespace SolviTro.Player
         {
             if (args.Action == ActionType.DropOff)
             {
-                int tempScore = 0;
                 droppedPassengers++;
                 // Will only be true when it drops off in range.
                 calculateMult(args.Passenger);
-                tempScore = scoreFormula();
-                score.Push(tempScore);
+                score.Push(scoreFormula());
                 // Goes through the Health setter, so the gain never pushes health past baseHealth.
                 Health += 0.1f;
 
@@ -251,8 +249,7 @@ namespace SolviTro.Player
         /// <returns>The score.</returns>
         private int scoreFormula()
         {
-            int temp = Multiplier * constants.passengerScore;
-            return temp;
+            return Multiplier * constants.passengerScore;
         }
 
 
