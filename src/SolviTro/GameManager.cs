@@ -230,8 +230,7 @@ namespace SolviTro {
             if(this.playerInventory.runTutorial == true)
             {
                 this.playerInventory.runTutorial = false;
-                string tutorialCanvasLoc = "prefabs/Gameplay/TutorialCanvas";
-                GameObject tutorialCanvas = Instantiate(Resources.Load(tutorialCanvasLoc)) as GameObject;
+                GameObject tutorialCanvas = Instantiate(Resources.Load("prefabs/Gameplay/TutorialCanvas")) as GameObject;
                 tutorialCanvas.name = "TutorialCanvas";
             }
 
@@ -247,6 +246,6 @@ namespace SolviTro {
             ScoreInfo score = LevelManager.Instance.scoreInfo ();
             playerInventory.depositMoney (score.Currency);
         }
+        #endregion
     }
-    #endregion
 }

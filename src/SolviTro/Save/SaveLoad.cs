@@ -12,7 +12,7 @@ namespace SolviTro.Save
     /// </summary>
     public class SaveLoad : MonoBehaviour
     {
-        private float savewhen;
+        private float timeSinceSave;
         private string prefix = string.Empty;
         /// <summary>
         /// The saved state: what LoadXML read, and what SaveXML writes.
@@ -32,11 +32,11 @@ namespace SolviTro.Save
 
         void Update()
         {
-            savewhen += Time.deltaTime;
+            timeSinceSave += Time.deltaTime;
             // The timer builds up from frame deltas, so saves happen about 30 seconds apart.
-            if (savewhen >= 30)
+            if (timeSinceSave >= 30)
             {
-                savewhen = 0;
+                timeSinceSave = 0;
                 SaveXML();
             }
         }
@@ -73,10 +73,9 @@ namespace SolviTro.Save
         /// </summary>
         public void SaveXML()
         {
-            var path = Application.persistentDataPath;
             // The file name is prefix plus the fixed name under persistentDataPath, so each prefix
             // gets its own save file.
-            string file = path + "/" + prefix + "BriveTra.gd";
+            string file = Application.persistentDataPath + "/" + prefix + "BriveTra.gd";
             XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
 
             // Written to a temporary file first, so a failed write leaves the old save in place.
@@ -92,8 +91,7 @@ namespace SolviTro.Save
         {
             if (File.Exists(Application.persistentDataPath + "/" + prefix + "BriveTra.gd"))
             {
-                var path = Application.persistentDataPath;
-                string file = path + "/" + prefix + "BriveTra.gd";
+                string file = Application.persistentDataPath + "/" + prefix + "BriveTra.gd";
                 XmlSerializer serialize = new XmlSerializer(typeof(SaveManager));
                 using FileStream stream = new FileStream(file, FileMode.Open);
                 XmlReaderSettings settings = new XmlReaderSettings();

@@ -20,7 +20,7 @@ namespace SolviTro.Store
         [SerializeField]
         private string path;
 
-        public Structure.SkinItem activeSkin;
+        public SkinItem activeSkin;
 
         public bool runTutorial = true;
 
@@ -101,8 +101,7 @@ namespace SolviTro.Store
         public void save()
         {
             // Only PlayerPrefs is written to here, and it reaches disk when Unity flushes it.
-            string savedInvetory = JsonUtility.ToJson(this, true);
-            PlayerPrefs.SetString("inventory", savedInvetory);
+            PlayerPrefs.SetString("inventory", JsonUtility.ToJson(this, true));
         }
     }
 
@@ -125,13 +124,13 @@ namespace SolviTro.Store
         /// <summary>
         /// Compares a node with a label string only; a null node on the left throws.
         /// </summary>
-        public static bool operator ==(InventoryNode iN, string iT)
+        public static bool operator ==(InventoryNode node, string name)
         {
-            return iN.label == iT;
+            return node.label == name;
         }
-        public static bool operator !=(InventoryNode iN, string iT)
+        public static bool operator !=(InventoryNode node, string name)
         {
-            return !(iN == iT);
+            return !(node == name);
         }
 
     }

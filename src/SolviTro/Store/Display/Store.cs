@@ -97,13 +97,13 @@ namespace SolviTro.Store.Display
 
         void Display(string name)
         {
-            DisplayInfo diF = backEnd.getDisplay(name);
-            if (diF.isValid)
+            DisplayInfo info = backEnd.getDisplay(name);
+            if (info.isValid)
             {
-                display.GetComponent<MeshFilter>().mesh = diF.mesh;
-                display.GetComponent<MeshRenderer>().material = diF.material;
+                display.GetComponent<MeshFilter>().mesh = info.mesh;
+                display.GetComponent<MeshRenderer>().material = info.material;
 
-                if (diF.bought)
+                if (info.bought)
                 {
                     highlight.intensity = 1;
                     lockPanel.SetActive(false);
@@ -119,12 +119,12 @@ namespace SolviTro.Store.Display
                     highlight.intensity = 1;
                     lockPanel.SetActive(true);
 
-                    itemCost.text = string.Empty + diF.price;
+                    itemCost.text = string.Empty + info.price;
                     itemCost.color = Color.yellow;
 
                     action.interactable = true;
 
-                    if (diF.price <= backEnd.inventory.Money)
+                    if (info.price <= backEnd.inventory.Money)
                     {
                         this.actAction = actionAction.Buy;
                         action.gameObject.SetActive(true);

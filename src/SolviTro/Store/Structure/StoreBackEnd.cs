@@ -243,7 +243,7 @@ namespace SolviTro.Store.Structure
             Item itemClass = getItem(name);
             // A cost equal to Money is allowed: with Money 100 and Cost 100 the item is bought and
             // 0 remains.
-            if (node.bought || itemClass.Cost > (inventory.Money))
+            if (node.bought || itemClass.Cost > inventory.Money)
             {
                 return false;
             }
