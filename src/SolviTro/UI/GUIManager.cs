@@ -186,6 +186,6 @@ namespace SolviTro.UI
             }
         }
 
-        #endregion "HelperFunction"
+        #endregion "HelperFunctions"
     }
 }

@@ -80,16 +80,15 @@ namespace SolviTro.UI
         private void SetTextFields()
         {
             //Get Score Info and Distance Traveled
-            ScoreInfo si = LevelManager.Instance.scoreInfo();
+            ScoreInfo scoreInfo = LevelManager.Instance.scoreInfo();
             float dist = LevelManager.Instance.DistanceTraveled;
 
-            scoreText.text = si.Score.ToString();
+            scoreText.text = scoreInfo.Score.ToString();
             // The multiplier is shown with a leading "x". For example, 3 shows as "x3".
-            multiplierText.text = "x" + si.Multiplier.ToString();
+            multiplierText.text = "x" + scoreInfo.Multiplier.ToString();
             // The cast truncates toward zero, so a distance of 12.9 shows as "12".
-            int intDistance = (int)dist;
-            distanceText.text = intDistance.ToString();
-            currencyText.text = si.Currency.ToString();
+            distanceText.text = ((int)dist).ToString();
+            currencyText.text = scoreInfo.Currency.ToString();
         }
 
         /// <summary>

@@ -133,7 +133,6 @@ namespace SolviTro.UI
 
             //set our text for the buttons to macth how many passengers of that button we have
             Bus bus = Bus.Instance;
-            bus.passengerCount(PassengerType.Purple);
             // Assumes the four colour types are numbered 1 to 4.
             for (int i = 1; i <= 4; i++) //Loop through the passenger types
             {

@@ -66,9 +66,6 @@ namespace SolviTro.UI
             Vector3 newPos = new Vector3(element.transform.position.x,
                                                 element.transform.position.y + distance,
                                                 element.transform.position.z);
-            //end float
-            float finHeight = im.transform.position.y + distance;
-
             // With inTime of zero or less the loop never runs, so the division below never sees
             // zero.
             while (Time.time < startTime + inTime)

@@ -1,4 +1,3 @@
-using SolviTro.UI.CameraControl;
 using UnityEngine;
 
 namespace SolviTro.UI.CameraControl
