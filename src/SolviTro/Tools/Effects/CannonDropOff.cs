@@ -30,7 +30,7 @@ namespace SolviTro.Tools.Effects
             bus.dropOffVacSwitch = true;
             float cannonZOffset = 3.0f;
             float cannonXOffset = 0.5f;
-            float canonYOffset = 0.5f;
+            float cannonYOffset = 0.5f;
             // Spawns 3 units ahead, 0.5 up and 0.5 toward the stop's side. A bus at (10,0,0) with
             // the stop at x 5 gives (9.5,0.5,3).
             if (stop.position.x < bus.transform.position.x)
@@ -39,7 +39,7 @@ namespace SolviTro.Tools.Effects
             }
 
             GameObject passenger = null;
-            Vector3 dropOffPos = new Vector3(bus.transform.position.x + cannonXOffset , bus.transform.position.y + canonYOffset,
+            Vector3 dropOffPos = new Vector3(bus.transform.position.x + cannonXOffset , bus.transform.position.y + cannonYOffset,
                bus.transform.position.z + cannonZOffset);
             Quaternion dropOffRot = Quaternion.identity;
             string path;

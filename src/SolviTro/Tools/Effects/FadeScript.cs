@@ -57,15 +57,15 @@ public class FadeScript : MonoBehaviour {
 void Start () {
        // For reference aspect ratio is roughly 1.778:1
         //In the case there is no black screen attached. We don't need a fade script at all. 
-       if (!(bool)targetBlackScreen) {
+       if (!targetBlackScreen) {
             Debug.LogWarning("There appears to be no black screen attached to this script, Removing Fade Script");
             Destroy(gameObject.GetComponent<FadeScript>());
             return;
-        } else if (!(bool)targetBlackScreen.GetComponent<RectTransform>()) {
+        } else if (!targetBlackScreen.GetComponent<RectTransform>()) {
             Debug.LogWarning("'Target Black Screen' is not connected to a proper canvas object, removing Fade Script");
             Destroy(GetComponent<FadeScript>());
             return;
-        } else if (!(bool)targetBlackScreen.GetComponent<Image>()) {
+        } else if (!targetBlackScreen.GetComponent<Image>()) {
             Debug.LogWarning("'Target Black Screen' does not have an attached image component, creating one");
             targetBlackScreen.AddComponent<Image>();
         }
@@ -84,7 +84,7 @@ void Start () {
         
         
         //Test class to ensure the Fade in will work when needed
-        if (!(bool)targetFadeInGroup) {
+        if (!targetFadeInGroup) {
             Debug.Log("FadeScript has no 'TargetFadeInGroup', therefore you can not use the FadeInGUIMove/FadeInMoveAlt function");
 		}
 
@@ -101,7 +101,7 @@ void Start () {
         //moveDir is where the Black out screen will move in
         moveDir = Vector2.zero;
         //Checks to see if we have a target GUI group based on the fading style
-        if ((bool)targetFadeInGroup) {
+        if (targetFadeInGroup) {
 			GUIPos = new Vector2(targetFadeInGroup.transform.localPosition.x, targetFadeInGroup.transform.localPosition.y);
 		}
 
@@ -383,7 +383,7 @@ void Start () {
     /// <param name="loadFront">If we are loading the object in front of the black out screen, set to true. Otherwise false</param>
     private void SetLoading(bool loadFront)
     {
-        if ((bool)targetLoadObject)
+        if (targetLoadObject)
         {
             //If we want it to load after the black screen, we need to put it in front in the hierarchy
             if (loadFront)
@@ -415,7 +415,7 @@ void Start () {
     private void SetHierarchyPos(bool blackFront)
     {
         // Does nothing unless both objects are assigned.
-        if ((bool)targetFadeInGroup && (bool)targetBlackScreen)
+        if (targetFadeInGroup && targetBlackScreen)
         {
             int blackScreenPos = targetBlackScreen.transform.GetSiblingIndex();
             int groupPos = targetFadeInGroup.transform.GetSiblingIndex();
@@ -446,7 +446,7 @@ void Start () {
 			// the load object up in front of it.
 			if (fadeType) {
                 //If we are starting the loadscreen, we can stop performing the update loop
-                if ((bool)targetLoadObject)
+                if (targetLoadObject)
                 {
                     targetLoadObject.SetActive(true);
                 }

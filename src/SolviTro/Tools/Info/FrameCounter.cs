@@ -274,10 +274,10 @@ namespace SolviTro.Tools.Info
 
             if (timeLeft <= 0.0)
             {
-                float fps = (float)accumTime / frameCount;
+                float fps = accumTime / frameCount;
                 // Uses the time actually elapsed, including overshoot past zero. 0.52 s over 26
                 // frames gives 20 ms.
-                float ms = (float)(fpsTimeUpdate - timeLeft) / frameCount * 1000;
+                float ms = (fpsTimeUpdate - timeLeft) / frameCount * 1000;
 
                 // Adds measured time, not the nominal interval.
                 timePassed += fpsTimeUpdate - timeLeft;

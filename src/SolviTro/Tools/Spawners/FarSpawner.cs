@@ -1,7 +1,6 @@
 using UnityEngine;
 using SolviTro.Tools.ObjectPoolSystem;
 using SolviTro.Tools.Util;
-using SolviTro.Tools.Spawners;
 
 namespace SolviTro.Tools.Spawners
 {
@@ -128,9 +127,7 @@ namespace SolviTro.Tools.Spawners
             {
                 // DistanceSpawn places the object relative to the last one, so spawning at the
                 // spawner itself is enough here.
-                Vector3 posToSpawn = transform.position;
-
-                DistanceSpawn(posToSpawn);
+                DistanceSpawn(transform.position);
             }
 
         }

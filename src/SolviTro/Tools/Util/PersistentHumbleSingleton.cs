@@ -42,7 +42,7 @@ namespace SolviTro.Tools.Util
             InitializationTime = Time.time;
             DontDestroyOnLoad(this.gameObject);
 
-            T[] objects = FindObjectsOfType<T>() as T[];
+            T[] objects = FindObjectsOfType<T>();
             foreach (T obj in objects)
             {
                 if (obj != this)
