@@ -25,7 +25,7 @@ namespace SolviTro.Environment.BusStops
         /// The capacity used for fill percentages, e.g. 16 passengers gives 0.8.
         /// </summary>
         private int maxPassengers = 20;
-        private bool isTranstionOn = false;
+        private bool isTransitionOn = false;
 
         [Header("Timing variables")]
         public float timeWithMaxPassengersCap = 5;
@@ -75,7 +75,7 @@ namespace SolviTro.Environment.BusStops
             timer -= Time.deltaTime;
             // Spawning stops while the level's spawner-end event is in force. The timer keeps
             // running down, so a stop can appear right after the start event.
-            if (timer <= 0 && !isTranstionOn)
+            if (timer <= 0 && !isTransitionOn)
             {
                 SpawnBusStop();
                 //We reset the timer which we use depending on the amount of passengers we have in the bus. 
@@ -397,7 +397,7 @@ namespace SolviTro.Environment.BusStops
         /// </summary>
         public virtual void OnSpawnerStart()
         {
-            isTranstionOn = false;
+            isTransitionOn = false;
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace SolviTro.Environment.BusStops
         /// </summary>
         public virtual void OnSpawnerEnd()
         {
-            isTranstionOn = true;
+            isTransitionOn = true;
         }
 
         private void busStopDebug(int busStopLocation, GameObject currBusStop, Vector3 spawnlocation)
